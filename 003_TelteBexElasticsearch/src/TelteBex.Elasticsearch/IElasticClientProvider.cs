@@ -1,0 +1,9 @@
+using Nest;
+
+namespace TelteBex.Elasticsearch
+{
+    public interface IElasticClientProvider
+    {
+        ElasticClient Client { get; }
+    }
+}

@@ -1,0 +1,22 @@
+using Nest;
+
+namespace TelteBex.Extensions
+{
+    public static class ElasticSearchExtensions
+    {
+        public static bool EnsureResponseOk(this ResponseBase response, bool @throw = false)
+        {
+            if (response.IsValid)
+            {
+                return true;
+            }
+
+            if (@throw)
+            {
+                throw response.OriginalException;
+            }
+
+            return false;
+        }
+    }
+}

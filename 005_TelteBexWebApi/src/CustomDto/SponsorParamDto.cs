@@ -1,0 +1,7 @@
+namespace TelteBex.WebApi.CustomDto
+{
+    public class SponsorParamDto: BaseParamDto
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace TelteBex.WebApi.EcmRecover
+{
+    public class WatermarkListReturnDto
+    {
+        public int result { get; set; }
+
+        public List<WatermarkDto> watermarklist { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelteBex.WebApi.EcmRecover
+{
+    public class WatermarkReturnDto
+    {
+        public int result { get; set; }
+
+        public WatermarkDto watermark { get; set; }
+    }
+}
