@@ -50,7 +50,7 @@ namespace TelteBex.Elasticsearch
 
             var indexName = indexSuffix.IsNotNull() ? $"{metadata.Alias}_{indexSuffix}" : metadata.Alias;
 
-            var existsResponse = await this._provider.Client.IndexExistsAsync(indexName);
+            var existsResponse = await this._provider.Client.Indices.ExistsAsync(indexName);
 
             if (existsResponse.Exists)
             {
@@ -66,11 +66,11 @@ namespace TelteBex.Elasticsearch
                 }
             };
 
-            var response = await this._provider.Client.CreateIndexAsync(indexName, createIndexDescriptor =>
+            var response = await this._provider.Client.Indices.CreateAsync(indexName, createIndexDescriptor =>
                 createIndexDescriptor
                     .Aliases(aliasDescriptor => aliasDescriptor.Alias(metadata.Alias))
                     .InitializeUsing(indexstate)
-                    .Mappings(m => m.Map<T>(typeMappingDescriptor => typeMappingDescriptor.AutoMap()))
+                    .Map<T>(typeMappingDescriptor => typeMappingDescriptor.AutoMap())
             );
 
             if (!response.IsValid)
@@ -86,7 +86,7 @@ namespace TelteBex.Elasticsearch
             var metadata = this.GetMetadata<T>();
 
             var response = await this._provider.Client
-                .IndexAsync(doc, descriptor => descriptor.Index(metadata.Alias).Type(metadata.EntityType));
+                .IndexAsync(doc, descriptor => descriptor.Index(metadata.Alias));
 
             if (!response.IsValid)
             {
@@ -103,7 +103,7 @@ namespace TelteBex.Elasticsearch
             {
                 var metadata = this.GetMetadata<T>();
 
-                var response = await this._provider.Client.CreateAsync<T>(doc, descriptor => descriptor.Index(metadata.Alias).Type(metadata.EntityType));
+                var response = await this._provider.Client.CreateAsync<T>(doc, descriptor => descriptor.Index(metadata.Alias));
 
                 if (!response.IsValid)
                 {
@@ -125,7 +125,7 @@ namespace TelteBex.Elasticsearch
             var metadata = this.GetMetadata<T>();
 
             var response = await this._provider.Client.DeleteByQueryAsync<T>(descriptor =>
-                descriptor.Index(metadata.Alias).Type(metadata.EntityType).Query(querySelector)
+                descriptor.Index(metadata.Alias).Query(querySelector)
             );
 
             if (!response.IsValid)
@@ -144,7 +144,6 @@ namespace TelteBex.Elasticsearch
 
             return this._provider.Client.SearchAsync<T>(s => s
                 .Index(metadata.Alias)
-                .Type(metadata.EntityType)
                 .From(from)
                 .Size(size)
                 .Sort(sortSelector)
@@ -159,7 +158,6 @@ namespace TelteBex.Elasticsearch
 
             return this._provider.Client.SearchAsync<T>(s => s
                 .Index(metadata.Alias)
-                .Type(metadata.EntityType)
                 .Size(0) //不需要返回具体记录
                 .Query(querySelector)
                 .Aggregations(aggregationsSelector)

@@ -23,7 +23,15 @@ namespace TelteBex.Extensions
 
         public static bool TryFromJson<T>(this string @this, out T @object)
         {
-            @object = @this.FromJson<T>();
+            try
+            {
+                @object = @this.FromJson<T>();
+            }
+            catch (JsonException)
+            {
+                @object = default;
+            }
+
             return @object is not null;
         }
     }

@@ -53,9 +53,13 @@ namespace TelteBex.Extensions
                 return @this;
             }
 
+            IOrderedQueryable<T> ordered = null;
             foreach ((var keySelector, bool descending) in orderBys.Value)
             {
-                @this = descending ? @this.OrderByDescending(keySelector) : @this.OrderBy(keySelector);
+                ordered = ordered == null
+                    ? (descending ? @this.OrderByDescending(keySelector) : @this.OrderBy(keySelector))
+                    : (descending ? ordered.ThenByDescending(keySelector) : ordered.ThenBy(keySelector));
+                @this = ordered;
             }
 
             return @this;

@@ -1,0 +1,29 @@
+using Furion;
+using Mapster;
+using MapsterMapper;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Quartz;
+using Quartz.Impl;
+
+var builder = WebApplication.CreateBuilder(args);
+var services = builder.Services;
+
+services.AddMemoryCache();
+services.AddHttpContextAccessor();
+services.AddSingleton(TypeAdapterConfig.GlobalSettings);
+services.AddSingleton<IMapper, Mapper>();
+services.AddSingleton<ISchedulerFactory, StdSchedulerFactory>();
+services.AddFurion(typeof(Program).Assembly);
+
+var app = builder.Build();
+app.UseFurion();
+app.MapControllers();
+app.Run();
+
+/// <summary>
+/// 对接服务入口（供测试的 WebApplicationFactory 使用）
+/// </summary>
+public partial class Program
+{
+}
