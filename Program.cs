@@ -5,12 +5,15 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Quartz;
 using Quartz.Impl;
+using TelteBex.Api.DockingHttpClient;
 
 var builder = WebApplication.CreateBuilder(args);
 var services = builder.Services;
 
 services.AddMemoryCache();
 services.AddHttpContextAccessor();
+services.AddHttpClient();
+services.AddTransient<IDockingHttpClient, DockingHttpClient>();
 services.AddSingleton(TypeAdapterConfig.GlobalSettings);
 services.AddSingleton<IMapper, Mapper>();
 services.AddSingleton<ISchedulerFactory, StdSchedulerFactory>();

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Furion.DependencyInjection;
 using Furion.FriendlyException;
 using TelteBex.Api;
-using TelteBex.Entity.DTO.SecurityDto;
 using TelteBex.Entity.Enumerate;
 using Quartz;
 using Quartz.Impl.Matchers;

@@ -7,7 +7,6 @@ using TelteBex.Core;
 using TelteBex.Core.Works;
 using TelteBex.Entity;
 using TelteBex.Entity.Enumerate;
-using TelteBex.Entity.Extend;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
@@ -282,7 +281,7 @@ namespace TelteBex.WebApi
             orgSyncSetting = JsonConvert.DeserializeObject<OrgSyncSetting>(data);
 
             //验证此账号是否存在
-            UserDto ecmUser = await _userService.GetEcmUserInfoByAccountAsync(orgSyncSetting.OperatorAccount);
+            EcmUserDto ecmUser = await _userService.GetEcmUserInfoByAccountAsync(orgSyncSetting.OperatorAccount);
             if (ecmUser == null)
             {
                 throw Oops.Oh(ErrorCodes.G30011);

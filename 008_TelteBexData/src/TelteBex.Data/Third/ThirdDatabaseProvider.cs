@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Furion.DependencyInjection;
+using Microsoft.Extensions.Configuration;
+using SqlSugar;
+
+namespace TelteBex.Data.Third
+{
+    /// <summary>
+    /// 第三方数据库（连接名 Third）
+    /// </summary>
+    public class ThirdDatabaseProvider : DataProviderBase, ITransient
+    {
+        public ThirdDatabaseProvider(IConfiguration configuration) : base(configuration, "Third")
+        {
+        }
+
+        public SqlSugarClient DBContext()
+        {
+            return Db;
+        }
+
+        public async Task<List<T>> SqlQueryListAsync<T>(string sql, SugarParameter[] parameters = null)
+        {
+            return await Db.SqlQueryAsync<T>(sql, parameters);
+        }
+
+        public async Task<int> SqlExecuteCommandAsync(string sql, params SugarParameter[] parameters)
+        {
+            return await Db.ExecuteCommandAsync(sql, parameters);
+        }
+
+        public async Task<int> InsertRangeAsync<T>(List<T> entities) where T : class, new()
+        {
+            return await Db.Insertable(entities).ExecuteCommandAsync();
+        }
+    }
+}

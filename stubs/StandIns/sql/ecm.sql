@@ -1,0 +1,91 @@
+-- Stand-in schema: the ECM's own org tables (database edoc2v5), in the plainest form the docking reads and the ECM stand-in writes.
+CREATE TABLE IF NOT EXISTS org_user (
+    user_identityID      INT AUTO_INCREMENT PRIMARY KEY,
+    user_id              VARCHAR(64) NOT NULL UNIQUE,
+    user_account         VARCHAR(128) NOT NULL,
+    user_code            VARCHAR(128),
+    user_name            VARCHAR(128),
+    user_email           VARCHAR(128),
+    user_mobile          VARCHAR(64),
+    user_telephone       VARCHAR(64),
+    user_fax             VARCHAR(64),
+    user_remark          VARCHAR(512),
+    user_third_part_id   VARCHAR(128),
+    user_maindid         VARCHAR(64),
+    user_mainpid         VARCHAR(64),
+    user_gender          INT NOT NULL DEFAULT 0,
+    user_origin          INT NOT NULL DEFAULT 0,
+    user_sort            INT NOT NULL DEFAULT 0,
+    sec_level            INT NOT NULL DEFAULT 0,
+    user_signed          INT NOT NULL DEFAULT 0,
+    user_max_folder_szie INT NOT NULL DEFAULT 0,
+    user_birthday        DATETIME NULL,
+    user_status          INT NOT NULL DEFAULT 0,
+    KEY ix_user_account (user_account)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_department (
+    identity_id        INT AUTO_INCREMENT PRIMARY KEY,
+    id                 VARCHAR(64) NOT NULL UNIQUE,
+    code               VARCHAR(128),
+    name               VARCHAR(128),
+    parent_id          VARCHAR(64),
+    remark             VARCHAR(512),
+    third_part_id      VARCHAR(128),
+    master_position_id VARCHAR(64),
+    department_ticket  VARCHAR(128),
+    sort               INT NOT NULL DEFAULT 0
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_position (
+    identity_id     INT AUTO_INCREMENT PRIMARY KEY,
+    id              VARCHAR(64) NOT NULL UNIQUE,
+    code            VARCHAR(128),
+    name            VARCHAR(128),
+    parent_id       VARCHAR(64),
+    dept_id         VARCHAR(64),
+    remark          VARCHAR(512),
+    third_part_id   VARCHAR(128),
+    position_ticket VARCHAR(128),
+    sort            INT NOT NULL DEFAULT 0,
+    position_type   INT NOT NULL DEFAULT 0
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_userposition (
+    user_id     VARCHAR(64) NOT NULL,
+    position_id VARCHAR(64) NOT NULL,
+    main        TINYINT(1) NOT NULL DEFAULT 0,
+    PRIMARY KEY (user_id, position_id)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_group (
+    identity_id INT AUTO_INCREMENT PRIMARY KEY,
+    id          VARCHAR(64) NOT NULL UNIQUE,
+    code        VARCHAR(128),
+    name        VARCHAR(128),
+    remark      VARCHAR(512),
+    sort        INT NOT NULL DEFAULT 0
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_groupmember (
+    group_id  VARCHAR(64) NOT NULL,
+    member_id VARCHAR(64) NOT NULL,
+    PRIMARY KEY (group_id, member_id)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS dms_securitylevel (
+    security_level_id     INT AUTO_INCREMENT PRIMARY KEY,
+    security_level_name   VARCHAR(64),
+    security_level_degree INT NOT NULL,
+    security_level_type   INT NOT NULL DEFAULT 1
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_syncconfig (
+    config_id        INT AUTO_INCREMENT PRIMARY KEY,
+    config_isstart   INT NOT NULL DEFAULT 0,
+    config_synctype  INT NOT NULL DEFAULT 0,
+    config_title     VARCHAR(128) NOT NULL,
+    config_type      INT NOT NULL DEFAULT 0,
+    config_valuejson LONGTEXT,
+    versions         VARCHAR(64)
+) DEFAULT CHARSET = utf8mb4;
