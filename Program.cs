@@ -14,8 +14,9 @@ services.AddMemoryCache();
 services.AddHttpContextAccessor();
 services.AddHttpClient();
 services.AddTransient<IDockingHttpClient, DockingHttpClient>();
+TypeAdapterConfig.GlobalSettings.Scan(typeof(Program).Assembly);
 services.AddSingleton(TypeAdapterConfig.GlobalSettings);
-services.AddSingleton<IMapper, Mapper>();
+services.AddSingleton<IMapper, MapsterMapper.Mapper>();
 services.AddSingleton<ISchedulerFactory, StdSchedulerFactory>();
 services.AddFurion(typeof(Program).Assembly);
 
