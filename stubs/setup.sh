@@ -27,7 +27,10 @@ GRANT ALL ON edoc2v5.* TO 'docking'@'localhost';
 GRANT ALL ON edoc2v5.* TO 'docking'@'127.0.0.1';
 SQL
 
+# the ECM answers at http://nginx (the stand-ins listen on 127.0.0.1)
+grep -q '^127.0.0.1 nginx$' /etc/hosts || echo '127.0.0.1 nginx' >> /etc/hosts
+
 for script in 008_TelteBexData/src/TelteBex.Data/Scripts/docking.sql stubs/StandIns/sql/*.sql; do
     mysql -uroot edoc2v5 < "$script"
 done
-echo "setup: MariaDB ready on 127.0.0.1:3306, database edoc2v5"
+echo "setup: MariaDB ready on 127.0.0.1:3306, database edoc2v5; nginx mapped to 127.0.0.1"

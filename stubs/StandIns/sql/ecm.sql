@@ -89,3 +89,11 @@ CREATE TABLE IF NOT EXISTS org_syncconfig (
     config_valuejson LONGTEXT,
     versions         VARCHAR(64)
 ) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_appinteg (
+    identity_id INT AUTO_INCREMENT PRIMARY KEY,
+    account     VARCHAR(128) NOT NULL,
+    name        VARCHAR(128),
+    title       VARCHAR(256),
+    token       VARCHAR(128) NOT NULL UNIQUE
+) DEFAULT CHARSET = utf8mb4;

@@ -1,6 +1,5 @@
 using Furion;
 using TelteBex.Api.DockingHttpClient;
-using TelteBex.Api.Provider;
 using TelteBex.Data;
 using TelteBex.Entity;
 using Newtonsoft.Json;
@@ -13,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace TelteBex.Core.Orgsync.EcmService
 {
-    public class OrganizationSdkService
+    public partial class OrganizationSdkService
     {
         private readonly OrganizationSyncType _syncType;
         private string Token;

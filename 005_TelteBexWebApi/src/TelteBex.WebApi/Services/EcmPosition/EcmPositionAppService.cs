@@ -1,7 +1,6 @@
 using Furion.DependencyInjection;
 using Furion.DynamicApiController;
 using Furion.FriendlyException;
-using Jalravo.EUWorkflow.Sdk.Cache;
 using TelteBex.Api;
 using TelteBex.Api.DockingHttpClient;
 using TelteBex.Core;

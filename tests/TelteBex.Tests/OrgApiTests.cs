@@ -1,0 +1,161 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
+using MySqlConnector;
+using Newtonsoft.Json.Linq;
+using TelteBex.Core;
+using TelteBex.Entity;
+using Xunit;
+
+namespace TelteBex.Tests
+{
+    /// <summary>
+    /// The EcmDepartment/EcmPosition/EcmUser/EcmUserGroup routes against the ECM stand-in.
+    /// </summary>
+    public class OrgApiTests : IClassFixture<DockingFactory>, IAsyncLifetime
+    {
+        private readonly DockingFactory _factory;
+        private readonly HttpClient _client;
+        private readonly string _code = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public OrgApiTests(DockingFactory factory)
+        {
+            _factory = factory;
+            _client = factory.CreateClient();
+        }
+
+        /// <summary>
+        /// A top department, the operator account and the SDK setting, as an ECM admin would have them.
+        /// </summary>
+        public async Task InitializeAsync()
+        {
+            await StandInServer.StartAsync();
+            await EnsureEcmAsync(_factory);
+        }
+
+        public static async Task EnsureEcmAsync(DockingFactory factory)
+        {
+            await DockingFactory.SqlAsync("insert ignore into org_department (id, code, name, master_position_id) values ('root-id', 'ROOT', '总公司', 'root-pos')");
+            await DockingFactory.SqlAsync("insert ignore into org_position (id, code, name, dept_id, position_type) values ('root-pos', 'ROOT', '总公司', 'root-id', 1)");
+            await DockingFactory.SqlAsync("insert ignore into org_user (user_id, user_account, user_name, user_maindid, user_mainpid) values ('admin-id', 'admin', '管理员', 'root-id', 'root-pos')");
+            await factory.Services.GetRequiredService<AppSettinsService>().SaveSttingAsync(OptionType.SDKORGSYNCWORKKEY,
+                "{\"OperatorAccount\":\"admin\",\"IntegrationKey\":\"" + StandInServer.IntegrationKey + "\",\"EcmVersions\":5150}");
+        }
+
+        public Task DisposeAsync() => Task.CompletedTask;
+
+        private async Task<JToken> SendAsync(HttpResponseMessage response, HttpStatusCode status = HttpStatusCode.OK)
+        {
+            var body = await response.Content.ReadAsStringAsync();
+            Assert.True(status == response.StatusCode, body);
+            return string.IsNullOrEmpty(body) ? null : response.Content.Headers.ContentType?.MediaType == "text/plain" ? new JValue(body) : JToken.Parse(body);
+        }
+
+        private Task<JToken> PostAsync(string path, object body, HttpStatusCode status = HttpStatusCode.OK) => _client.PostAsJsonAsync(path, body).ContinueWith(t => SendAsync(t.Result, status)).Unwrap();
+
+        private Task<JToken> GetAsync(string path, HttpStatusCode status = HttpStatusCode.OK) => _client.GetAsync(path).ContinueWith(t => SendAsync(t.Result, status)).Unwrap();
+
+        private static async Task<object> ScalarAsync(string sql, params object[] values)
+        {
+            await using var connection = new MySqlConnection(DockingFactory.ConnectionString);
+            await connection.OpenAsync();
+            await using var command = new MySqlCommand(sql, connection);
+            for (var i = 0; i < values.Length; i++)
+            {
+                command.Parameters.AddWithValue("@p" + i, values[i]);
+            }
+
+            return await command.ExecuteScalarAsync();
+        }
+
+        [Fact]
+        public async Task DepartmentsAreCreatedChangedAndRemovedInTheEcm()
+        {
+            var id = (string)await PostAsync("/docking/api/CreateDepartment", new { Code = _code, Name = "研发部" });
+            Assert.Equal("root-id", await ScalarAsync("select parent_id from org_department where id = @p0", id));
+            Assert.Equal("DeparmentCodeRepeat", (string)(await PostAsync("/docking/api/CreateDepartment", new { Code = _code, Name = "x" }, HttpStatusCode.BadRequest))["code"]);
+            Assert.Equal("ParentDepartmentCodeNotFound",
+                (string)(await PostAsync("/docking/api/CreateDepartment", new { Code = _code + "c", Name = "x", ParentCode = "none" }, HttpStatusCode.BadRequest))["code"]);
+
+            var child = (string)await PostAsync("/docking/api/CreateDepartment", new { Code = _code + "c", Name = "前端组", ParentCode = _code });
+            Assert.Equal(id, await ScalarAsync("select parent_id from org_department where id = @p0", child));
+            Assert.Equal("RemoveDepartmentFail", (string)(await GetAsync("/docking/api/RemoveDepartment?deptCode=" + _code, HttpStatusCode.BadRequest))["code"]);
+            await PostAsync("/docking/api/changedepartment", new { Code = _code + "c", Name = "前端中心" }, HttpStatusCode.NoContent);
+            Assert.Equal(("前端中心", "root-id"), ((string)await ScalarAsync("select name from org_department where id = @p0", child),
+                (string)await ScalarAsync("select parent_id from org_department where id = @p0", child)));
+
+            Assert.Equal(0, (int)await GetAsync("/docking/api/RemoveDepartment?deptCode=" + _code + "c"));
+            Assert.Null(await ScalarAsync("select id from org_department where id = @p0", child));
+        }
+
+        [Fact]
+        public async Task PositionsAreCreatedUnderAPositionChangedAndRemoved()
+        {
+            var id = (string)await PostAsync("/docking/api/CreatePosition", new { Code = _code, Name = "工程师", ParentCode = "ROOT" });
+            Assert.Equal(("root-pos", "root-id"), ((string)await ScalarAsync("select parent_id from org_position where id = @p0", id),
+                (string)await ScalarAsync("select dept_id from org_position where id = @p0", id)));
+            Assert.Equal("PositionCodeRepeat", (string)(await PostAsync("/docking/api/CreatePosition", new { Code = _code, Name = "x", ParentCode = "ROOT" }, HttpStatusCode.BadRequest))["code"]);
+            Assert.Equal("ParentPositionCodeNotFound", (string)(await PostAsync("/docking/api/CreatePosition", new { Code = _code + "x", Name = "x", ParentCode = "none" }, HttpStatusCode.BadRequest))["code"]);
+
+            await PostAsync("/docking/api/UpdatePosition", new { Code = _code, Name = "高级工程师", ParentCode = "ROOT", Sort = 4 });
+            Assert.Equal("高级工程师", await ScalarAsync("select name from org_position where id = @p0", id));
+
+            Assert.Equal(0, (int)await GetAsync("/docking/api/RemovePosition?positionCode=" + _code));
+            Assert.Equal("PositionCodeNotFound", (string)(await GetAsync("/docking/api/RemovePosition?positionCode=" + _code, HttpStatusCode.BadRequest))["code"]);
+        }
+
+        [Fact]
+        public async Task UsersAreCreatedWithPositionsAndGroupsChangedLoggedOffAndActivated()
+        {
+            await PostAsync("/docking/api/CreateDepartment", new { Code = _code, Name = "研发部" });
+            var positionId = (string)await PostAsync("/docking/api/CreatePosition", new { Code = _code + "p", Name = "工程师", ParentCode = _code });
+            var groupId = (string)await PostAsync("/docking/api/CreateUserGroup", new { Code = _code + "g", Name = "评审组" });
+            var account = "u" + _code;
+
+            var userId = (string)await PostAsync("/docking/api/createuser", new
+            {
+                UserAccount = account, UserName = "张三", UserCode = account, MainDepartmentCode = _code, PositionCodes = new[] { _code + "p" }, UserGroupCodes = new[] { _code + "g" }
+            });
+            Assert.Equal(2L, await ScalarAsync("select count(*) from org_userposition where user_id = @p0", userId));
+            Assert.Equal(groupId, await ScalarAsync("select group_id from org_groupmember where member_id = @p0", userId));
+            Assert.Equal("D5004", (string)(await PostAsync("/docking/api/createuser", new { UserAccount = account, MainDepartmentCode = _code }, HttpStatusCode.BadRequest))["code"]);
+            Assert.Equal("D5003", (string)(await PostAsync("/docking/api/createuser", new { UserAccount = account + "x", MainDepartmentCode = "none" }, HttpStatusCode.BadRequest))["code"]);
+
+            await PostAsync("/docking/api/changeuser", new { UserAccount = account, UserName = "张三丰", UserCode = account, MainPositionCode = _code + "p" });
+            Assert.Equal(("张三丰", positionId), ((string)await ScalarAsync("select user_name from org_user where user_id = @p0", userId),
+                (string)await ScalarAsync("select user_mainpid from org_user where user_id = @p0", userId)));
+
+            Assert.True((bool)await GetAsync("/docking/api/logffuserbyuseraccount?userAccount=" + account));
+            Assert.Equal(1, await ScalarAsync("select user_status from org_user where user_id = @p0", userId));
+            Assert.True((bool)await GetAsync("/docking/api/activateuserbyusercode?userCode=" + account));
+            Assert.Equal(0, await ScalarAsync("select user_status from org_user where user_id = @p0", userId));
+            Assert.Equal("D5011", (string)(await GetAsync("/docking/api/logffuserbyusercode?userCode=none", HttpStatusCode.BadRequest))["code"]);
+        }
+
+        [Fact]
+        public async Task UserGroupsAreCreatedChangedAndRemoved()
+        {
+            var id = (string)await PostAsync("/docking/api/CreateUserGroup", new { Code = _code, Name = "评审组" });
+            Assert.Equal("CodeRepeat", (string)(await PostAsync("/docking/api/CreateUserGroup", new { Code = _code, Name = "x" }, HttpStatusCode.BadRequest))["code"]);
+            await PostAsync("/docking/api/UpdateUserGroup", new { Code = _code, Name = "评审委员会" });
+            Assert.Equal("评审委员会", await ScalarAsync("select name from org_group where id = @p0", id));
+            Assert.Equal(0, (int)await GetAsync("/docking/api/RemoveUserGroup?userGroupCode=" + _code));
+            Assert.Null(await ScalarAsync("select id from org_group where id = @p0", id));
+        }
+
+        [Fact]
+        public async Task WithoutTheSdkSettingTheRoutesRefuse()
+        {
+            var settings = _factory.Services.GetRequiredService<AppSettinsService>();
+            await DockingFactory.SqlAsync("delete from docking_appsetting where config_key = @p0", OptionType.SDKORGSYNCWORKKEY);
+            await settings.RemoveCacheByKeyAsync(OptionType.SDKORGSYNCWORKKEY);
+
+            Assert.Equal("Unrecognized", (string)(await PostAsync("/docking/api/CreateDepartment", new { Code = _code, Name = "x" }, HttpStatusCode.BadRequest))["code"]);
+            Assert.Equal("D7001", (string)(await GetAsync("/docking/api/logffuserbyuseraccount?userAccount=admin", HttpStatusCode.BadRequest))["code"]);
+            await EnsureEcmAsync(_factory);
+        }
+    }
+}
