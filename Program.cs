@@ -6,6 +6,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Quartz;
 using Quartz.Impl;
 using TelteBex.Api.DockingHttpClient;
+using TelteBex.Core.Works;
 
 var builder = WebApplication.CreateBuilder(args);
 var services = builder.Services;
@@ -19,6 +20,7 @@ services.AddSingleton(TypeAdapterConfig.GlobalSettings);
 services.AddSingleton<IMapper, MapsterMapper.Mapper>();
 services.AddSingleton<ISchedulerFactory, StdSchedulerFactory>();
 services.AddFurion(typeof(Program).Assembly);
+services.AddHostedService<DockingWorks>();
 
 var app = builder.Build();
 app.UseFurion();

@@ -66,8 +66,8 @@ namespace StandIns
                 }
 
                 string id = Guid.NewGuid().ToString(), positionId = Guid.NewGuid().ToString();
-                await sql.Run("insert into org_department (id, code, name, parent_id, remark, master_position_id, sort) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6)",
-                    id, code, Text(body, "Name"), parentId, Text(body, "Remark"), positionId, Int(body, "Sort"));
+                await sql.Run("insert into org_department (id, code, name, parent_id, remark, master_position_id, sort, third_part_id) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)",
+                    id, code, Text(body, "Name"), parentId, Text(body, "Remark"), positionId, Int(body, "Sort"), Text(body, "ThirdPartId"));
                 await sql.Run("insert into org_position (id, code, name, parent_id, dept_id, position_type) values (@p0, @p1, @p2, @p3, @p4, 1)",
                     positionId, code, Text(body, "Name"), parent?["master_position_id"], id);
                 var identityId = await sql.Scalar("select identity_id from org_department where id = @p0", id);

@@ -8,6 +8,14 @@ using Xunit;
 namespace TelteBex.Tests
 {
     /// <summary>
+    /// One running program for every test that needs it (its hosted services share one Quartz scheduler).
+    /// </summary>
+    [CollectionDefinition("docking")]
+    public class DockingCollection : ICollectionFixture<DockingFactory>
+    {
+    }
+
+    /// <summary>
     /// The program as it starts, on the local MariaDB that stubs/setup.sh prepares.
     /// </summary>
     public class DockingFactory : WebApplicationFactory<Program>

@@ -12,7 +12,8 @@ namespace TelteBex.Tests
     /// <summary>
     /// The ECM data services read what the ECM tables hold.
     /// </summary>
-    public class EcmDataTests : IClassFixture<DockingFactory>
+    [Collection("docking")]
+    public class EcmDataTests
     {
         private readonly DockingFactory _factory;
 

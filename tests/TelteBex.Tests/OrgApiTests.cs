@@ -15,7 +15,8 @@ namespace TelteBex.Tests
     /// <summary>
     /// The EcmDepartment/EcmPosition/EcmUser/EcmUserGroup routes against the ECM stand-in.
     /// </summary>
-    public class OrgApiTests : IClassFixture<DockingFactory>, IAsyncLifetime
+    [Collection("docking")]
+    public class OrgApiTests : IAsyncLifetime
     {
         private readonly DockingFactory _factory;
         private readonly HttpClient _client;

@@ -13,7 +13,8 @@ namespace TelteBex.Tests
     /// <summary>
     /// The settings routes of AppSettingAppService and AppSettinsService, on MariaDB.
     /// </summary>
-    public class SettingsTests : IClassFixture<DockingFactory>
+    [Collection("docking")]
+    public class SettingsTests
     {
         private readonly DockingFactory _factory;
 

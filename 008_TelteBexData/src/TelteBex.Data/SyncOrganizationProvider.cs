@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Furion.DependencyInjection;
@@ -25,6 +26,25 @@ namespace TelteBex.Data
         public async Task<bool> InsertSyncConfigAsync(SyncConfig syncConfig)
         {
             return await Db.Insertable(syncConfig).ExecuteCommandAsync() > 0;
+        }
+
+        public Task<int> InsertSyncDepartmentAsync(List<SyncDepartmentModel> rows) => Db.Insertable(rows).ExecuteCommandAsync();
+
+        public Task<int> InsertSyncPositionAsync(List<SyncPositionModel> rows) => Db.Insertable(rows).ExecuteCommandAsync();
+
+        public Task<int> InsertSyncUserGroupAsync(List<SyncUserGroupModel> rows) => Db.Insertable(rows).ExecuteCommandAsync();
+
+        public Task<int> InsertSyncUserAsync(List<SyncUserModel> rows) => Db.Insertable(rows).ExecuteCommandAsync();
+
+        public Task<int> InsertSyncUserPositionAsync(List<SyncUserPositionModel> rows) => Db.Insertable(rows).ExecuteCommandAsync();
+
+        /// <summary>
+        /// 标记同步配置为开始：ECM 随后处理中间表
+        /// </summary>
+        public async Task<bool> StartOrgSyncAsync(string configTitle)
+        {
+            return await Db.ExecuteCommandAsync("update org_syncconfig set config_isstart = 1 where config_title = @title",
+                new SugarParameter("@title", configTitle)) > 0;
         }
     }
 }

@@ -97,3 +97,58 @@ CREATE TABLE IF NOT EXISTS org_appinteg (
     title       VARCHAR(256),
     token       VARCHAR(128) NOT NULL UNIQUE
 ) DEFAULT CHARSET = utf8mb4;
+
+-- the ECM's org-sync intermediate tables, filled by the docking and consumed by the ECM once org_syncconfig.config_isstart = 1
+CREATE TABLE IF NOT EXISTS org_syncdepartment (
+    id               INT AUTO_INCREMENT PRIMARY KEY,
+    dept_code        VARCHAR(128),
+    dept_name        VARCHAR(128),
+    dept_parent_code VARCHAR(128),
+    sync_type        INT,
+    versions         VARCHAR(64)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_syncposition (
+    id                   INT AUTO_INCREMENT PRIMARY KEY,
+    position_code        VARCHAR(128),
+    position_name        VARCHAR(128),
+    position_parent_code VARCHAR(128),
+    position_remark      VARCHAR(512),
+    type                 INT,
+    versions             VARCHAR(64)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_syncusergroup (
+    id              INT AUTO_INCREMENT PRIMARY KEY,
+    group_groupid   VARCHAR(128),
+    group_groupname VARCHAR(128),
+    type            INT,
+    versions        VARCHAR(64)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_syncuser (
+    id            INT AUTO_INCREMENT PRIMARY KEY,
+    user_account  VARCHAR(128),
+    user_code     VARCHAR(128),
+    user_deptcode VARCHAR(128),
+    user_email    VARCHAR(128),
+    user_gender   VARCHAR(8),
+    user_groups   VARCHAR(1024),
+    user_mobile   VARCHAR(64),
+    user_name     VARCHAR(128),
+    user_remark   VARCHAR(512),
+    user_telphone VARCHAR(64),
+    user_status   VARCHAR(8),
+    type          INT,
+    versions      VARCHAR(64)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS org_syncuserposition (
+    id             INT AUTO_INCREMENT PRIMARY KEY,
+    up_upid        VARCHAR(64),
+    up_userid      VARCHAR(128),
+    up_positionid  VARCHAR(128),
+    up_ismain      VARCHAR(8),
+    type           INT,
+    versions       VARCHAR(64)
+) DEFAULT CHARSET = utf8mb4;

@@ -35,6 +35,12 @@ namespace TelteBex.Core.Works
             try
             {
                 var scheduler = await _schedulerFactory.GetScheduler();
+                if (action == JobAction.create && !await scheduler.CheckExists(new JobKey(taskName, groupName)))
+                {
+                    // 作业已被移除时重新创建（周期由 DockingWorks 按设置更新）
+                    await scheduler.ScheduleJob(JobBuilder.Create<OrgSyncWorkJob>().WithIdentity(taskName, groupName).Build(),
+                        TriggerBuilder.Create().WithIdentity(taskName, TRIGGER_GROUP_NAME).WithCronSchedule("0 0/10 * * * ? ").Build());
+                }
                 var jobKeys = scheduler.GetJobKeys(GroupMatcher<JobKey>.GroupEquals(groupName)).Result.ToList();
                 if (jobKeys == null || jobKeys.Count() == 0)
                 {

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Furion.DependencyInjection;
 using Microsoft.Extensions.Configuration;
 using SqlSugar;
+using TelteBex.Data.ThirdEntity;
 
 namespace TelteBex.Data.Third
 {
@@ -23,6 +24,14 @@ namespace TelteBex.Data.Third
         public async Task<List<T>> SqlQueryListAsync<T>(string sql, SugarParameter[] parameters = null)
         {
             return await Db.SqlQueryAsync<T>(sql, parameters);
+        }
+
+        /// <summary>
+        /// 第三方用户表（t_km_user_info 的行）
+        /// </summary>
+        public async Task<List<ThirdUser>> SqlQueryUserListPageAsync(string sql)
+        {
+            return await Db.SqlQueryAsync<ThirdUser>(sql);
         }
 
         public async Task<int> SqlExecuteCommandAsync(string sql, params SugarParameter[] parameters)

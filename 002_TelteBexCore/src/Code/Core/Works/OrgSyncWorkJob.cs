@@ -116,8 +116,10 @@ namespace TelteBex.Core.Works
                 "开始同步".SyncMessageAppend(orgConfig.ServiceName);
                 await orgSyncServices.OrgSyncStart(sycdto, orgConfig);
                 "开始初始化".SyncMessageAppend(orgConfig.ServiceName);
+                await orgSyncServices.OrgSyncInit();
                 "开始获取第三方部门".SyncMessageAppend(orgConfig.ServiceName);
                 await orgSyncServices.GetDepartment();
+                await orgSyncServices.GetPosition();
                 if (orgConfig.IsSyncGroup.GetValueOrDefault())
                 {
                     "开始获取第三方用户组".SyncMessageAppend(orgConfig.ServiceName);
@@ -126,6 +128,7 @@ namespace TelteBex.Core.Works
                 }
                 "开始获取第三方用户".SyncMessageAppend(orgConfig.ServiceName);
                 await orgSyncServices.GetUser();
+                await orgSyncServices.GetUserPosition();
                 "开始同步到ECM系统".SyncMessageAppend(orgConfig.ServiceName);
                 await orgSyncServices.ActionSyncAsync();
                 "本次组织同步结束！！！！！！！".SyncMessageAppend(orgConfig.ServiceName);

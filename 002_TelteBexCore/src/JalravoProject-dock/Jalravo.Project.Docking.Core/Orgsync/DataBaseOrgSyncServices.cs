@@ -1,6 +1,4 @@
 using Furion.DependencyInjection;
-using Furion.VirtualFileServer;
-using TelteBex.Api.Dictionaries;
 using TelteBex.Api.DockingHttpClient;
 using TelteBex.Api.Orgsync;
 using TelteBex.Core.Orgsync.EcmService;
@@ -8,7 +6,6 @@ using TelteBex.Data;
 using TelteBex.Data.Third;
 using TelteBex.Data.ThirdEntity;
 using TelteBex.Entity;
-using TelteBex.Entity.Enums;
 using TelteBex.Extensions;
 using SqlSugar;
 using System;

@@ -83,11 +83,6 @@ namespace TelteBex.Core.Orgsync.EcmService
             OrgResult orgResult = new OrgResult();
             await Policy.Handle<Exception>().RetryAsync(3).ExecuteAsync(async () =>
             {
-                if (string.IsNullOrEmpty(Token))
-                {
-                    Token = await RetryToken();
-                }
-
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(body()), Encoding.UTF8, "application/json");
                 var result = await _dockingHttpClient.PostEntityAsync<ReturnValueResult<JToken>>(BaseHost.TrimEnd('/') + path, content);
                 orgResult.Result = result.result;

@@ -57,7 +57,7 @@ namespace TelteBex.Core.Orgsync.EcmService
             this.BaseHost = baseHost;
             this._syncOrganizationProvider = syncOrganizationProvider;
             this._OperatorUser = OperatorUser;
-            RetryToken().ConfigureAwait(false);
+            Token = RetryToken().GetAwaiter().GetResult();
         }
 
 
@@ -72,6 +72,7 @@ namespace TelteBex.Core.Orgsync.EcmService
             switch (this._syncType)
             {
                 case OrganizationSyncType.EcmSdk:
+                case OrganizationSyncType.Sdk:
 
                     await Policy.Handle<Exception>()
                         .Or<HttpRequestException>(o => o.StatusCode != System.Net.HttpStatusCode.OK)
@@ -88,6 +89,7 @@ namespace TelteBex.Core.Orgsync.EcmService
                                 dept.Name,//部门名称
                                 ShortName = dept.Name,//部门简称
                                 dept.Remark,//备注
+                                dept.ThirdPartId,//第三方ID
                                 LanguageCode = dept.Code,//语言代码
                                 dept.Sort,//排序
                                 this.Token,//访问凭证 
