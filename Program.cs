@@ -2,11 +2,13 @@ using Furion;
 using Mapster;
 using MapsterMapper;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Quartz;
 using Quartz.Impl;
 using TelteBex.Api.DockingHttpClient;
 using TelteBex.Core.Works;
+using TelteBex.Elasticsearch;
 
 var builder = WebApplication.CreateBuilder(args);
 var services = builder.Services;
@@ -21,6 +23,8 @@ services.AddSingleton<IMapper, MapsterMapper.Mapper>();
 services.AddSingleton<ISchedulerFactory, StdSchedulerFactory>();
 services.AddFurion(typeof(Program).Assembly);
 services.AddHostedService<DockingWorks>();
+services.AddHostedService<OrganizationLogWorks>();
+services.AddElasticSearch(options => options.Uris = builder.Configuration.GetSection("ElasticClientOption:Uris").Get<string[]>());
 
 var app = builder.Build();
 app.UseFurion();

@@ -1,4 +1,8 @@
+using System;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using MySqlConnector;
 using Xunit;
@@ -21,6 +25,14 @@ namespace TelteBex.Tests
     public class DockingFactory : WebApplicationFactory<Program>
     {
         public const string ConnectionString = "Server=127.0.0.1;Port=3306;Database=edoc2v5;User ID=docking;Password=docking;";
+
+        /// <summary>
+        /// The hosted services' loops wait up to a minute: the test run does not wait for them at its end.
+        /// </summary>
+        protected override void ConfigureWebHost(IWebHostBuilder builder)
+        {
+            builder.ConfigureServices(services => services.Configure<HostOptions>(options => options.ShutdownTimeout = TimeSpan.FromSeconds(1)));
+        }
 
         /// <summary>
         /// Runs SQL of the test's own against edoc2v5; parameters are @p0, @p1 …

@@ -68,7 +68,7 @@ namespace TelteBex.Elasticsearch
 
             var response = await this._provider.Client.Indices.CreateAsync(indexName, createIndexDescriptor =>
                 createIndexDescriptor
-                    .Aliases(aliasDescriptor => aliasDescriptor.Alias(metadata.Alias))
+                    .Aliases(aliasDescriptor => indexName == metadata.Alias ? aliasDescriptor : aliasDescriptor.Alias(metadata.Alias))
                     .InitializeUsing(indexstate)
                     .Map<T>(typeMappingDescriptor => typeMappingDescriptor.AutoMap())
             );
