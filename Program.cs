@@ -1,6 +1,9 @@
+using System;
+using AspNetCore.Security.CAS;
 using Furion;
 using Mapster;
 using MapsterMapper;
+using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -26,8 +29,22 @@ services.AddHostedService<DockingWorks>();
 services.AddHostedService<OrganizationLogWorks>();
 services.AddElasticSearch(options => options.Uris = builder.Configuration.GetSection("ElasticClientOption:Uris").Get<string[]>());
 
+// CAS 登录：CasAuthController 的 logout 从环境变量 CasBaseUrl 读取 CAS 地址
+var casBaseUrl = builder.Configuration["CasBaseUrl"];
+Environment.SetEnvironmentVariable("CasBaseUrl", casBaseUrl);
+services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme)
+    .AddCookie(CookieAuthenticationDefaults.AuthenticationScheme)
+    .AddCAS("CAS", options =>
+    {
+        options.CasServerUrlBase = casBaseUrl;
+        options.SignInScheme = CookieAuthenticationDefaults.AuthenticationScheme;
+    });
+
 var app = builder.Build();
 app.UseFurion();
+app.UseStaticFiles();
+app.UseAuthentication();
+app.UseAuthorization();
 app.MapControllers();
 app.Run();
 

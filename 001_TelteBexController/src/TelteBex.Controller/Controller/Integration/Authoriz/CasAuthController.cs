@@ -1,5 +1,6 @@
 using TelteBex.Api;
 using TelteBex.Core;
+using AuthenticationService = TelteBex.Core.AuthenticationService;
 using TelteBex.Entity;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
