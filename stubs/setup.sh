@@ -30,7 +30,25 @@ SQL
 # the ECM answers at http://nginx (the stand-ins listen on 127.0.0.1)
 grep -q '^127.0.0.1 nginx$' /etc/hosts || echo '127.0.0.1 nginx' >> /etc/hosts
 
+# DingTalk, Feishu and WeChat Work answer at their own https host names on 127.0.0.1:443, with a certificate
+# from a local CA that this machine trusts (the stand-ins read it from /etc/teltebex-standins)
+for host in oapi.dingtalk.com open.feishu.cn qyapi.weixin.qq.com; do
+    grep -q "^127.0.0.1 $host$" /etc/hosts || echo "127.0.0.1 $host" >> /etc/hosts
+done
+certs=/etc/teltebex-standins
+if [ ! -f "$certs/server.crt" ]; then
+    mkdir -p "$certs"
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=TelteBex stand-ins CA" \
+        -keyout "$certs/ca.key" -out "$certs/ca.crt" 2>/dev/null
+    openssl req -newkey rsa:2048 -nodes -subj "/CN=oapi.dingtalk.com" -keyout "$certs/server.key" -out "$certs/server.csr" 2>/dev/null
+    echo "subjectAltName=DNS:oapi.dingtalk.com,DNS:open.feishu.cn,DNS:qyapi.weixin.qq.com" > "$certs/san.ext"
+    openssl x509 -req -in "$certs/server.csr" -CA "$certs/ca.crt" -CAkey "$certs/ca.key" -CAcreateserial -days 3650 \
+        -extfile "$certs/san.ext" -out "$certs/server.crt" 2>/dev/null
+    cp "$certs/ca.crt" /usr/local/share/ca-certificates/teltebex-standins-ca.crt
+    update-ca-certificates >/dev/null 2>&1
+fi
+
 for script in 008_TelteBexData/src/TelteBex.Data/Scripts/docking.sql stubs/StandIns/sql/*.sql; do
     mysql -uroot edoc2v5 < "$script"
 done
-echo "setup: MariaDB ready on 127.0.0.1:3306, database edoc2v5; nginx mapped to 127.0.0.1"
+echo "setup: MariaDB ready on 127.0.0.1:3306, database edoc2v5; nginx and the third-party hosts mapped to 127.0.0.1"

@@ -11,6 +11,11 @@ namespace TelteBex.Tests
     {
         public const string IntegrationKey = "test-integration-key";
 
+        /// <summary>
+        /// The org file of the third-party stand-ins; a test writes it before it syncs.
+        /// </summary>
+        public static readonly string OrgFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "teltebex-standin-org.json");
+
         private static readonly object Mutex = new object();
         private static Task _started;
 
@@ -18,7 +23,7 @@ namespace TelteBex.Tests
         {
             lock (Mutex)
             {
-                return _started ??= StandInHost.Create(new[] { "--integration-key", IntegrationKey }).StartAsync();
+                return _started ??= StandInHost.Create(new[] { "--integration-key", IntegrationKey, "--org", OrgFile }).StartAsync();
             }
         }
     }

@@ -3,12 +3,12 @@ using Furion.DependencyInjection;
 using TelteBex.Api.Orgsync;
 using TelteBex.Core.Orgsync.EcmService;
 using TelteBex.Core.ThirdDto;
-using TelteBex.Core.ThirdDto.FlybookResultModel;
+using static TelteBex.Core.ThirdDto.FlybookResultModel;
+using UserStatus = TelteBex.Entity.UserStatus;
 using TelteBex.Data;
 using TelteBex.Data.Third;
 using TelteBex.Entity;
 using TelteBex.Extensions;
-using TelteBex.Extensions.Helpers;
 using Microsoft.Extensions.Caching.Memory;
 using Newtonsoft.Json;
 using System;
@@ -153,7 +153,7 @@ namespace TelteBex.Core.Orgsync
                             {
                                 Code = item.dept_code,
                                 Name = item.dept_name,
-                                ParentId = item.dept_parent_code == "1" ? null : item.dept_parent_code ?? ""
+                                ParentId = item.dept_parent_code == "0" ? null : item.dept_parent_code ?? ""
                             };
                             //添加部门信息
                             var isAddSucc = AddStorageDepartment(dept);

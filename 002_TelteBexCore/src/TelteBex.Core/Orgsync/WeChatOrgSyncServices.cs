@@ -5,7 +5,7 @@ using TelteBex.Api;
 using TelteBex.Api.DockingHttpClient;
 using TelteBex.Api.DockingHttpClient.Model;
 using TelteBex.Api.Orgsync;
-using TelteBex.Core.ThirdDto.WeChatOrganizationModel;
+using static TelteBex.Core.ThirdDto.WeChatOrganizationModel;
 using TelteBex.Core.Orgsync.EcmService;
 using TelteBex.Data;
 using TelteBex.Data.Third;
@@ -166,7 +166,7 @@ namespace TelteBex.Core.Orgsync
                         {
                             UserAccount = item.userid.ToLower(),
                             UserEmail = item.email,
-                            UserCode = item.userid,
+                            UserCode = item.userid.ToLower(),
                             DepartmentCode = mainDep,
                             UserFax = "",
                             UserGender = item.gender == 2 ? 2 : 1,

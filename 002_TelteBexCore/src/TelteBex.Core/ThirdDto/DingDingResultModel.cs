@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TelteBex.Entity.DTO.SecurityDto;
 
 namespace TelteBex.Core.ThirdDto
 {

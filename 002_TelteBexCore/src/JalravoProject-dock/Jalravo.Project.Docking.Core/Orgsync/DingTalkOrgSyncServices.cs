@@ -1,14 +1,12 @@
 using Furion.FriendlyException;
 using TelteBex.Api;
-using TelteBex.Api.Dictionaries;
 using TelteBex.Api.DockingHttpClient;
 using TelteBex.Api.Orgsync;
 using TelteBex.Core.Orgsync.EcmService;
-using TelteBex.Core.ThirdDto.DingDingResultModel;
+using static TelteBex.Core.ThirdDto.DingDingResultModel;
 using TelteBex.Data;
 using TelteBex.Data.Third;
 using TelteBex.Entity;
-using TelteBex.Entity.Enums;
 using TelteBex.Extensions;
 using Newtonsoft.Json;
 using System;

@@ -274,14 +274,14 @@ namespace TelteBex.Core.Orgsync.EcmService
         }
 
         /// <summary>
-        /// 用户在 ECM 中的职位：第三方的用户职位关系，否则用户的职位或部门，主职位只有一个
+        /// 用户在 ECM 中的职位：第三方的用户职位关系，没有主职位时以用户的职位或部门为主职位，主职位只有一个
         /// </summary>
         private List<OrgPositionV2Dto> UserPositions(StorageUserDto user)
         {
             var relations = _userPositions.Where(p => p.UserCode == user.UserCode).Select(p => (p.OrgCode, p.IsMain)).ToList();
-            if (relations.Count == 0)
+            if (!relations.Any(r => r.IsMain))
             {
-                relations.Add((string.IsNullOrWhiteSpace(user.PositionCode) ? user.DepartmentCode : user.PositionCode, true));
+                relations.Insert(0, (string.IsNullOrWhiteSpace(user.PositionCode) ? user.DepartmentCode : user.PositionCode, true));
             }
 
             var positions = new List<OrgPositionV2Dto>();
