@@ -40,6 +40,9 @@ namespace StandIns
             DingTalk.Map(app);
             Feishu.Map(app);
             WeChatWork.Map(app);
+            Seeyon.Map(app);
+            Landray.Map(app);
+            Uums.Map(app);
             return app;
         }
 

@@ -2,7 +2,8 @@
 // { "appKey": "...", "appSecret": "...",
 //   "departments": [ { "id": "1", "name": "集团", "parentId": "0" } ],               top departments have parentId "0"
 //   "users": [ { "id": "ZhangSan", "account": "zhangsan", "name": "张三", "mobile": "", "email": "", "gender": 1,
-//                "active": true, "departments": [ "2", "3" ] } ] }                    the first department is the main one
+//                "active": true, "departments": [ "2", "3" ], "posts": [ "p1" ] } ],        the first department is the main one
+//   "posts": [ { "id": "p1", "name": "架构师", "departmentId": "2" } ] }
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -19,6 +20,8 @@ namespace StandIns
         public List<ThirdDept> Departments { get; set; } = new List<ThirdDept>();
 
         public List<ThirdPerson> Users { get; set; } = new List<ThirdPerson>();
+
+        public List<ThirdPost> Posts { get; set; } = new List<ThirdPost>();
 
         public static string File { get; set; }
 
@@ -64,5 +67,16 @@ namespace StandIns
         public bool Active { get; set; } = true;
 
         public List<string> Departments { get; set; } = new List<string>();
+
+        public List<string> Posts { get; set; } = new List<string>();
+    }
+
+    public class ThirdPost
+    {
+        public string Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string DepartmentId { get; set; }
     }
 }

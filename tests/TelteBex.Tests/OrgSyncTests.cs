@@ -81,11 +81,18 @@ namespace TelteBex.Tests
             {
             }
 
-            Assert.Equal("true", await client.GetStringAsync("/docking/api/jobRunAction"));
+            // a run of the same service that is still ending (it waits 10 s after an error) makes the new run return at once: trigger again then
             var messages = new List<SyncMessageInfo>();
             var watch = Stopwatch.StartNew();
+            var triggered = TimeSpan.FromSeconds(-10);
             while (watch.Elapsed < TimeSpan.FromSeconds(60))
             {
+                if (messages.Count == 0 && watch.Elapsed - triggered > TimeSpan.FromSeconds(5))
+                {
+                    Assert.Equal("true", await client.GetStringAsync("/docking/api/jobRunAction"));
+                    triggered = watch.Elapsed;
+                }
+
                 while (ConcurrentQueueHelper<SyncMessageInfo>.ReadConcurrentQueue(out var message))
                 {
                     if (message.SyncName != serviceName)

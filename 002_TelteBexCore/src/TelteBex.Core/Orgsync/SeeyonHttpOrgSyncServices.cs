@@ -103,7 +103,7 @@ namespace TelteBex.Core.Orgsync
                         var secondres = await _dockingHttpClient.GetAsync(secondAddress, null);
                         var secondcom = JsonConvert.DeserializeObject<List<CompanyInfo>>(secondres?.ToString() ?? "");
                         _logger.LogDebug($"GetDepartment 获取子级单位地址 {secondAddress},{item.fullName},{secondcom.Count}");
-                        secondcom.ForEach(async (subitem) =>
+                        foreach (var subitem in secondcom)
                         {
                             try
                             {
@@ -126,7 +126,7 @@ namespace TelteBex.Core.Orgsync
                                 }
                                 else
                                 {
-                                    return;
+                                    continue;
                                 }
                                 var subaddress = BaseUrl + GetDeptAdress + subitem.id + "?token=" + _thirdToken + "&pageNo=1&pageSize=1000";
                                 var subresdata = await _dockingHttpClient.GetAsync(subaddress, null);
@@ -156,7 +156,7 @@ namespace TelteBex.Core.Orgsync
                             {
                                 _logger.LogError("志远同步部门 子级单位  下面的部门获取部门报错  " + subitem.id + "," + subitem.fullName + " " + ex.ToString());
                             }
-                        });
+                        }
                     }
                     catch (Exception ex)
                     {

@@ -1,12 +1,9 @@
 using Furion.DependencyInjection;
 using TelteBex.Api;
 using TelteBex.Api.DockingHttpClient;
-using TelteBex.Api.OrgSyncMapper;
-using TelteBex.Core.AppObject;
 using TelteBex.Core.CustomThird;
 using TelteBex.Core.CustomThird.Models;
 using TelteBex.Core.Orgsync.EcmService;
-using TelteBex.Core.QuartzJobs;
 using TelteBex.Core.ThirdDto;
 using TelteBex.Data;
 using TelteBex.Data.Third;
@@ -16,10 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PelteTix.DingDing;
-using PelteTix.Serives.EcmodService;
-using PelteTix.Serives.EcmodService.Mdel;
-using PelteTix.WxWork;
 
 namespace TelteBex.Core.Orgsync
 {
@@ -83,6 +76,7 @@ namespace TelteBex.Core.Orgsync
                     if (item.Key.ToLower() == "clientid")
                     {
                         clientid = item.Value;
+                        request.ClientId = item.Value;
                     }
                     if (item.Key.ToLower() == "clientsecret")
                     {
@@ -112,6 +106,7 @@ namespace TelteBex.Core.Orgsync
 
         public override async Task OrgSyncInit()
         {
+            clientToken = (string)await systemInstitute.OrgSyncInit(_dockingHttpClient, request);
 
         }
 
@@ -167,7 +162,7 @@ namespace TelteBex.Core.Orgsync
                     UserThirdPartId = user.user_code,
                     UserRemark = "",
                     UserSort = user.order_num,
-                    UserStatus = user.status==1?false:true,
+                    UserStatus = user.status==1?UserStatus.Normal:UserStatus.Resign,
                     UserSecLevel = user.secretLevel
                 });
 

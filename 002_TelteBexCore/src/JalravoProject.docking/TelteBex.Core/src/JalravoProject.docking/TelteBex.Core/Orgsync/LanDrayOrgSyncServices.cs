@@ -4,14 +4,9 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Furion;
-using Furion.DataValidation;
 using Furion.DependencyInjection;
 using TelteBex.Api;
 using TelteBex.Api.DockingHttpClient;
-using TelteBex.Api.OrgSyncMapper;
-using TelteBex.Api.PollingAuthorization;
-using TelteBex.Core.AppObject;
-using TelteBex.Core.HttpBase;
 using TelteBex.Core.Orgsync.EcmService;
 using TelteBex.Core.ThirdDto;
 using TelteBex.Data;
@@ -21,12 +16,8 @@ using Newtonsoft.Json;
 using Quartz.Util;
 using System.Net.Http;
 using System.Xml.Linq;
-using PelteTix.DingDing;
 using PelteTix.OrgSync.Services.Dto;
 using System.Threading;
-using PelteTix.Serives.EcmodService;
-using PelteTix.Serives.EcmodService.Mdel;
-using PelteTix.WxWork;
 using TelteBex.Data.Third;
 
 namespace TelteBex.Core.Orgsync
@@ -197,7 +188,6 @@ namespace TelteBex.Core.Orgsync
                             {
                                 if (plist.Contains(post.parent + post.name))
                                 {
-                                    continue;
                                 }
                                 else
                                 {
