@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Makes this machine ready for the docking and its tests: MariaDB installed, started and loaded
-# (database edoc2v5, user docking/docking, the docking's schema and the stand-in schemas). Idempotent.
+# (databases edoc2v5 and ecology, user docking/docking, the docking's schema and the stand-in schemas),
+# host names of the outside servers mapped to this machine, a local TLS certificate trusted. Idempotent.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 
@@ -21,10 +22,13 @@ fi
 
 mysql -uroot <<'SQL'
 CREATE DATABASE IF NOT EXISTS edoc2v5 DEFAULT CHARSET utf8mb4;
+CREATE DATABASE IF NOT EXISTS ecology DEFAULT CHARSET utf8mb4;
 CREATE USER IF NOT EXISTS 'docking'@'localhost' IDENTIFIED BY 'docking';
 CREATE USER IF NOT EXISTS 'docking'@'127.0.0.1' IDENTIFIED BY 'docking';
 GRANT ALL ON edoc2v5.* TO 'docking'@'localhost';
 GRANT ALL ON edoc2v5.* TO 'docking'@'127.0.0.1';
+GRANT ALL ON ecology.* TO 'docking'@'localhost';
+GRANT ALL ON ecology.* TO 'docking'@'127.0.0.1';
 SQL
 
 # the ECM answers at http://nginx (the stand-ins listen on 127.0.0.1)
@@ -50,5 +54,9 @@ fi
 
 for script in 008_TelteBexData/src/TelteBex.Data/Scripts/docking.sql stubs/StandIns/sql/*.sql; do
     mysql -uroot edoc2v5 < "$script"
+done
+# the Fanwei HR database of its own
+for script in stubs/StandIns/sql/ecology/*.sql; do
+    mysql -uroot ecology < "$script"
 done
 echo "setup: MariaDB ready on 127.0.0.1:3306, database edoc2v5; nginx and the third-party hosts mapped to 127.0.0.1"

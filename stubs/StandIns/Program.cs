@@ -43,6 +43,7 @@ namespace StandIns
             Seeyon.Map(app);
             Landray.Map(app);
             Uums.Map(app);
+            Fanwei.Map(app);
             return app;
         }
 

@@ -5,7 +5,6 @@ using TelteBex.Data.Third;
 using TelteBex.Data.ThirdEntity;
 using TelteBex.Entity;
 using TelteBex.Extensions;
-using TelteBex.Extensions.Helpers;
 using TelteBex.Api;
 using TelteBex.Api.DockingHttpClient;
 using TelteBex.Core.Orgsync.EcmService;

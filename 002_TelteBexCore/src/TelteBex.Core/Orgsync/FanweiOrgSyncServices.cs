@@ -9,8 +9,6 @@ using TelteBex.Data.Third;
 using TelteBex.Data.ThirdEntity.FanweiEntity;
 using TelteBex.Entity;
 using TelteBex.Extensions;
-using TelteBex.Extensions.EcmLoader;
-using TelteBex.Extensions.Helpers;
 using TelteBex.Api;
 using Newtonsoft.Json;
 using System;

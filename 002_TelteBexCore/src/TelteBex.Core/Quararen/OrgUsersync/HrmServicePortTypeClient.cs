@@ -1406,6 +1406,7 @@ namespace FanWeiApiService
     }
 
     [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.3")]
+    [ServiceContract(Namespace = "http://webservice.hrm.weaver")]
     public interface HrmServicePortType
     {
 
