@@ -23,6 +23,13 @@ namespace TelteBex.WebApi.CustomDto
 
         public string DefaultUserType { get; set; }
 
+        /// <summary>
+        /// 从此部门开始选择（/docking/api/chooseteammembers）
+        /// </summary>
+        public string DefaultDeptId { get; set; }
+
+        public string Token { get; set; }
+
     }
 
     public class SectionSelectMembersDto

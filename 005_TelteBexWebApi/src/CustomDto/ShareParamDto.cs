@@ -23,6 +23,15 @@ namespace TelteBex.WebApi.CustomDto
         public List<ShareRecipient> userlist { get; set; }
 
         public List<ShareFileDto> filelist { get; set; }
+
+        /// <summary>
+        /// 以下为 /docking/api/createsharebyaccount（ECM DocShare/Create）的参数
+        /// </summary>
+        public string token { get; set; }
+
+        public string docId { get; set; }
+
+        public int shareType { get; set; }
     }
 
     public class ShareRecipient

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 namespace TelteBex.WebApi.CustomDto
@@ -25,6 +26,41 @@ namespace TelteBex.WebApi.CustomDto
         public string OprationUserId { get; set; }
 
         public string CreateUserAccount { get; set; }
+
+        /// <summary>
+        /// 以下为 /docking/api/createteam（ECM TeamManager.CreateTeam）的参数
+        /// </summary>
+        public string name { get; set; }
+
+        public string category { get; set; }
+
+        public string token { get; set; }
+
+        public string context { get; set; }
+
+        public string thirdTag { get; set; }
+
+        /// <summary>
+        /// 创建人账号
+        /// </summary>
+        public string account { get; set; }
+
+        public ThirdUserRefDto thirduser { get; set; }
+
+        /// <summary>
+        /// 成员账号
+        /// </summary>
+        public List<string> users { get; set; }
+    }
+
+    /// <summary>
+    /// 创建团队的第三方用户
+    /// </summary>
+    public class ThirdUserRefDto
+    {
+        public string thirduid { get; set; }
+
+        public string username { get; set; }
     }
 
     public class TeamCreateResult
@@ -39,6 +75,11 @@ namespace TelteBex.WebApi.CustomDto
 
         public TeamFolderDto folder { get; set; }
 
+        /// <summary>
+        /// TeamManager.CreateTeam 返回的团队ID
+        /// </summary>
+        public string data { get; set; }
+
     }
 
     public class TeamCustomeResultDto<T>
@@ -50,6 +91,13 @@ namespace TelteBex.WebApi.CustomDto
         public int result { get; set; }
 
         public string message { get; set; }
+
+        /// <summary>
+        /// ECM 第三方接口（/v2/thirdparty）的状态，0 为成功
+        /// </summary>
+        public int status { get; set; }
+
+        public string msg { get; set; }
     }
 
     public class TeamEmpCreateParamDto

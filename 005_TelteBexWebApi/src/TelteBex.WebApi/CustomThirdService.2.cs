@@ -1,9 +1,6 @@
 using Furion.DependencyInjection;
 using Furion.DynamicApiController;
-using TelteBex.Common;
 using TelteBex.Core;
-using TelteBex.Model;
-using TelteBex.Util;
 using TelteBex.WebApi.CustomDto;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -24,7 +21,6 @@ namespace TelteBex.WebApi
     /// <summary>
     /// 自定义接口服务层
     /// </summary>
-    [ApiDescriptionSettings("自定义接口")]
     public partial class CustomThirdService : IDynamicApiController, ITransient
     {
         /// <summary>

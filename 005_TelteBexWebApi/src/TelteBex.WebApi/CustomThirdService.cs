@@ -1,31 +1,13 @@
-using Furion.DatabaseAccessor;
 using Furion.DependencyInjection;
-using Furion.DistributedIDGenerator;
 using Furion.DynamicApiController;
-using HuaweiObs.MicroSoft;
-using Lee.WebApi.Core;
-using Jalravo.Service.Infrastructure.Attributes;
-using Jalravo.Service.Users.Dto;
-using Jalravo.Service.Utillies;
 using TelteBex.Api;
 using TelteBex.Api.DockingHttpClient;
-using TelteBex.Api.Dto;
 using TelteBex.Core;
 using TelteBex.Core.Common;
 using TelteBex.Core.CustomThird.Models;
-using TelteBex.Core.Dto.Inbiz;
-using TelteBex.Core.Service.Inbiz.AttendanceRecord.Models;
-using TelteBex.Core.Service.Inbiz.OperationRecord.Models;
-using TelteBex.Core.Service.Inbiz.Process.Models;
-using TelteBex.Core.Service.Inbiz.ProcessTemplateLinks.Models;
-using TelteBex.Core.Service.Inbiz.ProcessTemplates.Models;
-using TelteBex.Core.Service.Inbiz.Task.Models;
-using TelteBex.Core.Service.Sys.Models;
 using TelteBex.Data;
 using TelteBex.Data.Inbiz;
-using TelteBex.Data.Sys;
 using TelteBex.Entity;
-using TelteBex.WebApi.CallInterface;
 using TelteBex.WebApi.CustomDto;
 using TelteBex.WebApi.CustomDto.Inbiz;
 using TelteBex.WebApi.EcmRecover;
@@ -350,7 +332,7 @@ namespace TelteBex.WebApi
             {
                 if (re.data.filePath.StartsWith("1\\\\") || (re.data.filePath.StartsWith("7\\\\")))
                 {
-                    token = (await GetTokenByUser("admin")).Result;
+                    token = await GetTokenByUser("admin");
                 }
             }
 

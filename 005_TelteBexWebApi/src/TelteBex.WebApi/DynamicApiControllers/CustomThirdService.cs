@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using TelteBex.Application;
-using TelteBex.Application.ThirdIntegration;
 using TelteBex.Core;
-using TelteBex.DynamicApiControllers;
+using Furion.DependencyInjection;
+using Furion.DynamicApiController;
 using TelteBex.Entity;
 using TelteBex.Entity.EcmDto;
-using TelteBex.ViewModel.Business.FileHandler.FileDirHandler;
 using TelteBex.WebApi.CustomDto;
 using TelteBex.WebApi.EcmRecover;
 using Microsoft.AspNetCore.Http;
@@ -23,7 +21,6 @@ using TelteBex.WebApi.ThirdRecover;
 
 namespace TelteBex.WebApi
 {
-    [ApiDescriptionSettings("自定义接口")]
     public partial class CustomThirdService : IDynamicApiController, ITransient
     {
         public async Task<bool> DisableAndLockNetAccount(ThirdDepartmentDto data, string isthrow)

@@ -1,3 +1,4 @@
+using Furion;
 using TelteBex.Api.DockingHttpClient;
 using TelteBex.Entity;
 using Newtonsoft.Json;
@@ -43,6 +44,33 @@ namespace TelteBex.Core.Orgsync.EcmService
                 Token,
                 LoginUserInfo = _OperatorUser.UserId
             });
+        }
+
+        /// <summary>
+        /// 按账号更新用户（含密级和职位）
+        /// </summary>
+        public async Task<OrgResult> UpdateUsersExtendAsync(EcmUserDto ecmUser, List<OrgPositionV2Dto> orgPositionV2Dtos)
+        {
+            ecmUser.UserId ??= (await _userService.GetEcmUserInfoByAccountAsync(ecmUser.UserAccount))?.UserId;
+            return await ChangeUserAsync(ecmUser, orgPositionV2Dtos);
+        }
+
+        /// <summary>
+        /// 按部门ID更新部门
+        /// </summary>
+        public async Task<OrgResult> UpdateDepartmentAsync(StorageDepartmentDto dept)
+        {
+            var ecmDept = await App.GetService<DepartmentService>().GetDepartmentByIdAsync(dept.ID);
+            return await ChangeDepartmentAsync(new EcmDepartmentDto
+            {
+                ID = dept.ID,
+                IdentityId = ecmDept?.IdentityId ?? 0,
+                Code = dept.Code,
+                Name = dept.Name,
+                Remark = dept.Remark,
+                Sort = dept.Sort,
+                ThirdPartId = dept.ThirdPartId
+            }, new EcmDepartmentDto { ID = dept.ParentId });
         }
 
         public Task<OrgResult> LogffUserAsync(EcmUserDto ecmUser) => LogffUserAsync(ecmUser.UserId);

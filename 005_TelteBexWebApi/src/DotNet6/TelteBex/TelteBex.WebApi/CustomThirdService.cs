@@ -366,7 +366,7 @@ namespace TelteBex.WebApi
         [HttpPost("/docking/api/chooseteammembers"), AllowAnonymous]
         public async Task<object> ChooseTeamMembers(SelectMemberSectionDto request)
         {
-            this.request = request;
+            this.selectMemberSection = request;
             var time1 = DateTime.Now.ToString();
             this.userlist = new List<EformTeamMember>();
             await GetDeptIdListByDeptId(request.DefaultDeptId, request.Token, request);

@@ -1,6 +1,5 @@
 using TelteBex.Api.DockingHttpClient;
 using TelteBex.Core.CustomThird.Models;
-using TelteBex.WebApi.CustomDto;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -10,6 +9,8 @@ using System.Threading.Tasks;
 
 namespace TelteBex.WebApi.Services.ThirdServices
 {
+    using TelteBex.WebApi.CustomDto;
+
     public class ThirdMessageSendService
     {
         private readonly string BaseUrl = "http://tasks.example:29080";

@@ -17,8 +17,6 @@ using Quartz;
 using Furion;
 using Microsoft.Extensions.Caching.Distributed;
 using TelteBex.Entity;
-using Furion.DataValidation;
-using Furion.Extensions;
 using Microsoft.Extensions.Primitives;
 using SqlSugar;
 

@@ -3,20 +3,12 @@ using Furion.DynamicApiController;
 using TelteBex.Entity;
 using TelteBex.Api;
 using TelteBex.Api.DockingHttpClient;
-using TelteBex.Api.SnowflakeIdHelper;
 using TelteBex.Core;
 using TelteBex.Core.CustomThird.Models;
-using TelteBex.Core.Inbiz;
-using TelteBex.Core.IntegratedQuery.Models;
 using TelteBex.Core.Orgsync.EcmService;
-using TelteBex.Core.ProcessProduct.Models;
 using TelteBex.Core.SearchCore;
-using TelteBex.Core.SearchCore.Models;
-using TelteBex.Data.DragonflyDb;
 using TelteBex.Data.Inbiz;
 using TelteBex.Data.InbizEntity;
-using TelteBex.Data.Mysql;
-using TelteBex.Data.Oracle;
 using TelteBex.WebApi.CustomDto;
 using TelteBex.WebApi.Services.ThirdServices;
 using Microsoft.AspNetCore.Authorization;
@@ -41,7 +33,7 @@ namespace TelteBex.WebApi
     /// 系统管理服务接口
     /// </summary>
     [ApiDescriptionSettings("自定义接口")]
-    public class CustomThirdService : IDynamicApiController, ITransient, IPrivateDependency
+    public partial class CustomThirdService : IDynamicApiController, ITransient, IPrivateDependency
     {
         #region 第三方对接的处理代码 (签章 ，authcode 认证),  
         #region 权限
@@ -310,7 +302,7 @@ namespace TelteBex.WebApi
             ClientToken = await GetTokenByClient();
             return await _thirdMessageSendService.CompleteSendMessageToThirdSystem(_dockingHttpClient, completeTaskDto, ClientToken);
         }
-        private async Task<object> GetTokenByUser(string account)
+        private async Task<string> GetTokenByUser(string account)
         {
             try
             {
@@ -826,7 +818,7 @@ namespace TelteBex.WebApi
         /// <param name="team"></param>
         /// <returns></returns>
         [HttpPost("/docking/api/createteam"), AllowAnonymous]
-        public async Task<dynamic> CreateTeam(TeamCreateParamDto team)
+        public async Task<dynamic> CreateThirdTeam(TeamCreateParamDto team)
         {
             try
             {

@@ -1,4 +1,3 @@
-using TelteBex.WebApi.Service;
 using System;
 using System.Collections.Generic;
 using Furion;
