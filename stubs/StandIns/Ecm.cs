@@ -40,6 +40,8 @@ namespace StandIns
                 return Result(0, "", token);
             });
 
+            app.MapPost("/WebCore", async (HttpRequest request) => await WebCore(sql, await request.ReadFormAsync()));
+
             app.MapGet("/api/services/Org/CheckUserTokenValidity", async (string token) => Result(0, "", await AccountOf(sql, token) != null));
 
             app.MapPost("/api/services/Org/CreateAppInteg", (HttpRequest request) => Authorized(sql, request, async body =>
@@ -208,6 +210,30 @@ namespace StandIns
                 await sql.Run("delete from org_groupmember where group_id = @p0", Text(body, "Id"));
                 return await sql.Run("delete from org_group where id = @p0", Text(body, "Id")) == 0 ? Result(5, "用户组不存在") : Result(0, "删除成功");
             }));
+        }
+
+        /// <summary>
+        /// /WebCore：表单的 module 和 fun 指定操作，结果为 { result, data }
+        /// </summary>
+        private static async Task<IResult> WebCore(Sql sql, IFormCollection form)
+        {
+            switch (form["module"] + "." + form["fun"])
+            {
+                case "OrgnizationManager.ImpersonationLoginByUserName":
+                    var user = (await sql.Rows("select user_account from org_user where user_account = @p0 and user_status = 0", (string)form["username"])).FirstOrDefault();
+                    if (user == null)
+                    {
+                        return Results.Json(new { result = 2, data = "" });
+                    }
+
+                    var token = Guid.NewGuid().ToString("N");
+                    LoginTokens[token] = (string)user["user_account"];
+                    return Results.Json(new { result = 0, data = token });
+                case "OrgnizationManager.UndoImpersonate":
+                    return Results.Json(new { result = LoginTokens.TryRemove((string)form["token"] ?? "", out _) ? 0 : 1 });
+                default:
+                    return Results.Json(new { result = 404, data = "unknown " + form["module"] + "." + form["fun"] });
+            }
         }
 
         /// <summary>

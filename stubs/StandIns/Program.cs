@@ -44,6 +44,7 @@ namespace StandIns
             Landray.Map(app);
             Uums.Map(app);
             Fanwei.Map(app);
+            OaTasks.Map(app);
             return app;
         }
 

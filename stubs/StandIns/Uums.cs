@@ -49,7 +49,7 @@ namespace StandIns
 
             app.MapGet("/blue/v1/position/page", (HttpRequest request, int size, int current) =>
             {
-                if (!Tokens.ContainsKey(request.Headers.Authorization.ToString()))
+                if (!Tokens.ContainsKey(request.Headers.Authorization.ToString().Replace("Bearer ", "")))
                 {
                     return Results.Json(new { code = "401", msg = "token无效" }, statusCode: 401);
                 }
