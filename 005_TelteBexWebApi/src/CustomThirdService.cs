@@ -93,7 +93,7 @@ namespace TelteBex.WebApi
             user.UserThirdPartId = data.userCode;
             user.UserGender = data.gender == "男" ? 1 : 2;
             user.UserCode = data.userCode;
-            user.UserSort = data.department.userSort;
+            user.UserSort = data.department?.userSort ?? 0;
             user.UserMaindid = position == null ? dept.ID : position.DeptId;
             user.UserMainpid = position == null ? dept.MasterPositionId : position.ID;
             user.SecLevel = secretLevel;

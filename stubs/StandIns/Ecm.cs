@@ -17,9 +17,8 @@ namespace StandIns
     {
         private static readonly ConcurrentDictionary<string, string> LoginTokens = new ConcurrentDictionary<string, string>();
 
-        public static void Map(WebApplication app, string db, string integrationKey)
+        public static void Map(WebApplication app, Sql sql, string integrationKey)
         {
-            var sql = new Sql(db);
 
             app.MapPost("/api/services/Org/UserLoginIntegrationByUserLoginName", async (HttpRequest request) =>
             {
@@ -164,7 +163,7 @@ namespace StandIns
 
             app.MapPost("/api/services/OrgUser/Logoff", (HttpRequest request) => Authorized(sql, request, async body =>
             {
-                foreach (var id in body.GetProperty("Ids").EnumerateArray())
+                foreach (var id in Array(body, "Ids"))
                 {
                     await sql.Run("update org_user set user_status = 1 where user_id = @p0", id.GetString());
                 }
@@ -175,15 +174,53 @@ namespace StandIns
             app.MapPost("/api/services/OrgUser/ActivateUser", (HttpRequest request) => Authorized(sql, request, async body =>
             {
                 var mainPid = Text(body, "MainPid");
-                foreach (var id in body.GetProperty("Ids").EnumerateArray().Select(i => i.GetString()))
+                foreach (var id in Array(body, "Ids").Select(i => i.GetString()))
                 {
                     await sql.Run("update org_user set user_status = 0 where user_id = @p0", id);
-                    var positions = body.GetProperty("PositionIds").EnumerateArray().Select(p => p.GetString()).Where(p => p != mainPid);
+                    var positions = Array(body, "PositionIds").Select(p => p.GetString()).Where(p => p != mainPid);
                     await SavePositions(sql, id, new[] { (mainPid, true) }.Concat(positions.Select(p => (p, false))));
                 }
 
                 return Result(0, "激活成功");
             }));
+
+            app.MapPost("/api/services/OrgUser/ToggleLockUser", async (HttpRequest request) =>
+            {
+                var body = await Body(request);
+                if (await AccountOf(sql, Text(body, "token") ?? Text(body, "id")) == null)
+                {
+                    return Result(401, "token无效");
+                }
+
+                foreach (var id in Array(body, "userIds").Select(i => i.GetString()))
+                {
+                    await sql.Run("update org_user set user_status = if(user_status = 0, 1, 0) where user_id = @p0", id);
+                }
+
+                return Result(0, "");
+            });
+
+            app.MapGet("/api/services/OrgDepartment/GetUserListByDepartmentId", async (string token, string departmentId, bool? recursive) =>
+            {
+                if (await AccountOf(sql, token) == null)
+                {
+                    return Result(401, "token无效");
+                }
+
+                var departments = new List<string> { departmentId };
+                for (var i = 0; recursive == true && i < departments.Count; i++)
+                {
+                    departments.AddRange((await sql.Rows("select id from org_department where parent_id = @p0", departments[i])).Select(r => (string)r["id"]));
+                }
+
+                var users = new List<object>();
+                foreach (var dept in departments)
+                {
+                    users.AddRange((await sql.Rows("select * from org_user where user_maindid = @p0", dept)).Select(UserInfo));
+                }
+
+                return Result(0, "", users);
+            });
 
             app.MapPost("/api/services/OrgUserGroup/CreateGroup", (HttpRequest request) => Authorized(sql, request, async body =>
             {
@@ -283,6 +320,23 @@ namespace StandIns
         }
 
         /// <summary>
+        /// 用户信息（OrgUser/OrgDepartment 接口的形式）
+        /// </summary>
+        internal static object UserInfo(Dictionary<string, object> user) => new
+        {
+            id = user["user_id"],
+            identityId = user["user_identityID"],
+            account = user["user_account"],
+            code = user["user_code"],
+            name = user["user_name"],
+            email = user["user_email"],
+            mobile = user["user_mobile"],
+            status = user["user_status"],
+            mainDepartmentId = user["user_maindid"],
+            mainPositionId = user["user_mainpid"]
+        };
+
+        /// <summary>
         /// 正文的 Token 有效才执行
         /// </summary>
         private static async Task<IResult> Authorized(Sql sql, HttpRequest request, Func<JsonElement, Task<IResult>> action)
@@ -293,11 +347,19 @@ namespace StandIns
 
         private static async Task<JsonElement> Body(HttpRequest request) => (await JsonDocument.ParseAsync(request.Body)).RootElement;
 
+        /// <summary>
+        /// 正文的字段（名字不分大小写）
+        /// </summary>
         internal static string Text(JsonElement body, string name)
         {
-            return body.TryGetProperty(name, out var value) && value.ValueKind != JsonValueKind.Null
-                ? (value.ValueKind == JsonValueKind.String ? value.GetString() : value.GetRawText()) : null;
+            var value = body.ValueKind != JsonValueKind.Object ? default
+                : body.EnumerateObject().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)).Value;
+            return value.ValueKind is JsonValueKind.Undefined or JsonValueKind.Null ? null
+                : value.ValueKind == JsonValueKind.String ? value.GetString() : value.GetRawText();
         }
+
+        private static IEnumerable<JsonElement> Array(JsonElement body, string name) =>
+            body.EnumerateObject().First(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)).Value.EnumerateArray();
 
         internal static int Int(JsonElement body, string name) => int.TryParse(Text(body, name), out var value) ? value : 0;
 

@@ -1,5 +1,5 @@
 // The stand-ins' host: one ASP.NET program answering for the outside servers on this machine.
-// Options: --urls (default http://127.0.0.1:80;http://127.0.0.1:9200, the Elasticsearch stand-in answers on port 9200), --db (MySQL connection string), --integration-key (the ECM's integration key),
+// Options: --urls (default http://127.0.0.1:80;http://127.0.0.1:9200, the Elasticsearch stand-in answers on port 9200), --db (MySQL connection string), --integration-key (the ECM's integration key), --util-token (the ECM's system util token),
 // --cas-user (the user the CAS stand-in signs in when the login request names none), --org (the org JSON file of the
 // third-party stand-ins, see ThirdOrg.cs), --cert-dir (certificate of https://127.0.0.1:443, made by stubs/setup.sh).
 using System;
@@ -33,8 +33,9 @@ namespace StandIns
 
             ThirdOrg.File = config["org"];
 
-            Ecm.Map(app, config["db"] ?? "Server=127.0.0.1;Port=3306;Database=edoc2v5;User ID=docking;Password=docking;",
-                config["integration-key"] ?? "ecm-integration-key");
+            var sql = new Sql(config["db"] ?? "Server=127.0.0.1;Port=3306;Database=edoc2v5;User ID=docking;Password=docking;");
+            Ecm.Map(app, sql, config["integration-key"] ?? "ecm-integration-key");
+            EcmThirdParty.Map(app, sql, config["util-token"] ?? "ecm-util-token");
             Elasticsearch.Map(app);
             Cas.Map(app, config["cas-user"]);
             DingTalk.Map(app);

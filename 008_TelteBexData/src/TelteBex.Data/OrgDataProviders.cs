@@ -22,12 +22,6 @@ namespace TelteBex.Data
         {
             return await Db.SqlQueryAsync<EcmDepartmentDto>($"select * from org_department where {where} order by sort, identity_id", parameters);
         }
-
-        public async Task<int> UpdateThirdPartIdAsync(string code, string thirdPartId)
-        {
-            return await Db.ExecuteCommandAsync("update org_department set third_part_id = @thirdPartId where code = @code",
-                new SugarParameter("@thirdPartId", thirdPartId), new SugarParameter("@code", code));
-        }
     }
 
     /// <summary>

@@ -32,18 +32,21 @@ namespace TelteBex.WebApi
     public class EcmDepartmentService : ITransient
     {
         private readonly DepartmentDataProvider _departmentDataProvider;
+        private readonly EcmRequestHelper _ecmRequestHelper;
 
-        public EcmDepartmentService(DepartmentDataProvider departmentDataProvider)
+        public EcmDepartmentService(DepartmentDataProvider departmentDataProvider, EcmRequestHelper ecmRequestHelper)
         {
             _departmentDataProvider = departmentDataProvider;
+            _ecmRequestHelper = ecmRequestHelper;
         }
 
         /// <summary>
-        /// 把第三方部门（code）的 rud 设为 thr_unique
+        /// 把第三方部门交给 ECM 第三方接口：ECM 以 thr_unique 为该部门（code）的 rud，并作为之后操作的对象
         /// </summary>
-        public async Task<bool> UrgentDMSDepartmentInfoThree(ThirdDepartmentDto data)
+        public async Task<object> UrgentDMSDepartmentInfoThree(ThirdDepartmentDto data)
         {
-            return await _departmentDataProvider.UpdateThirdPartIdAsync(data.code, data.thr_unique) > 0;
+            return await _ecmRequestHelper.PostExAsync2(AppSettingsConstVars.EcmAPIUrl + "/v2/thirdparty/org/info",
+                new Dictionary<string, string> { { "accessToken", AppSettingsConstVars.SysConfigUtilToken } }, data);
         }
 
         public async Task<EcmDepartmentDto> GetEcmDepartmentByRud(string rud)
@@ -65,7 +68,7 @@ namespace TelteBex.WebApi
         }
 
         /// <summary>
-        /// 用系统工具令牌取 ECM 给第三方接口的消息（操作主体）
+        /// 用系统工具令牌取 ECM 第三方接口当前的操作对象
         /// </summary>
         public async Task<OrgResult> GetMsgAll(string accessToken)
         {

@@ -505,7 +505,7 @@ namespace TelteBex.WebApi
                 UserRemark = dto.memo,
                 UserGender = dto.gender == "男" ? 1 : 2,
                 UserOrigin = 4,
-                UserSort = dto.department.userSort,
+                UserSort = dto.department?.userSort ?? 0,
                 SecLevel = ecmSecret,
                 UserSigned = 0,
                 UserStatus = dto.status ? UserStatus.Enable : UserStatus.Disabled
@@ -575,7 +575,6 @@ namespace TelteBex.WebApi
 
             if (data.departments != null && data.departments.Count > 1)
             {
-                orgPositionV2Dtos = new List<OrgPositionV2Dto>();
                 //查询附属部门、岗位信息
                 var viceDepts = data.departments.Where(u => u.main == false).ToList();
                 foreach (var vice in viceDepts)
@@ -601,7 +600,7 @@ namespace TelteBex.WebApi
                 UserRemark = data.memo,
                 UserGender = data.gender == "男" ? 1 : 2,
                 UserOrigin = 4,
-                UserSort = data.department.userSort,
+                UserSort = data.department?.userSort ?? 0,
                 SecLevel = ecmSecret,
                 UserStatus = data.status ? UserStatus.Enable : UserStatus.Disabled,
                 DepartmentTicket = departmentticket,
