@@ -36,6 +36,7 @@ namespace StandIns
             var sql = new Sql(config["db"] ?? "Server=127.0.0.1;Port=3306;Database=edoc2v5;User ID=docking;Password=docking;");
             Ecm.Map(app, sql, config["integration-key"] ?? "ecm-integration-key");
             EcmThirdParty.Map(app, sql, config["util-token"] ?? "ecm-util-token");
+            EcmTeams.Map(app, sql);
             Elasticsearch.Map(app);
             Cas.Map(app, config["cas-user"]);
             DingTalk.Map(app);

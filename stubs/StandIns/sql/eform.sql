@@ -120,3 +120,45 @@ BEGIN
 END //
 
 DELIMITER ;
+
+-- the eform team tables the docking writes and reads
+CREATE TABLE IF NOT EXISTS eform_zc_ecm_team_main (
+    Id           VARCHAR(64) NOT NULL PRIMARY KEY,
+    createTime   DATETIME,
+    modifiedTime DATETIME,
+    createId     VARCHAR(64),
+    updateId     VARCHAR(64),
+    teamsecret   VARCHAR(16),
+    teamsize     VARCHAR(16),
+    teamremark   VARCHAR(512),
+    teammember   VARCHAR(512),
+    teamexplain  VARCHAR(512),
+    teamname     VARCHAR(256),
+    teamid       VARCHAR(64),
+    ecmteamid    VARCHAR(64)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS eform_zc_ecm_teammember (
+    Id               VARCHAR(64) NOT NULL PRIMARY KEY,
+    createTime       DATETIME,
+    modifiedTime     DATETIME,
+    createId         VARCHAR(64),
+    updateId         VARCHAR(64),
+    incidentId       VARCHAR(64),
+    teamid           VARCHAR(64),
+    batchno          VARCHAR(64),
+    selectuser       TEXT,
+    useraccount      VARCHAR(128),
+    userdept         VARCHAR(128),
+    userdeptid       VARCHAR(64),
+    userrole         VARCHAR(64),
+    userrolestr      VARCHAR(128),
+    usertype         VARCHAR(64),
+    userstatus       VARCHAR(16),
+    userstatusstr    VARCHAR(128),
+    docutmentpower   VARCHAR(64),
+    documentpowerstr VARCHAR(128),
+    istakeeffect     VARCHAR(8),
+    userstr          VARCHAR(128),
+    userid           VARCHAR(64)
+) DEFAULT CHARSET = utf8mb4;

@@ -30,3 +30,11 @@ CREATE TABLE IF NOT EXISTS t_km_user_info (
     user_organ_code VARCHAR(128),
     user_role       VARCHAR(512)
 ) DEFAULT CHARSET = utf8mb4;
+
+-- the third-party users that created ECM data (CustomThirdService createteam)
+CREATE TABLE IF NOT EXISTS third_users_ref (
+    id        INT AUTO_INCREMENT PRIMARY KEY,
+    third_uid VARCHAR(128),
+    dataid    VARCHAR(64),
+    username  VARCHAR(128)
+) DEFAULT CHARSET = utf8mb4;

@@ -13,6 +13,7 @@ namespace TelteBex.Data.InbizEntity
 
         public DateTime? CreateTime { get; set; }
 
+        [SugarColumn(ColumnName = "modifiedTime")]
         public DateTime? UpdateTime { get; set; }
 
         public string CreateId { get; set; }

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+using MySqlConnector;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace TelteBex.Tests
+{
+    /// <summary>
+    /// CustomThirdService team routes against the ECM stand-in's teams and the eform team tables.
+    /// </summary>
+    [Collection("docking")]
+    public class TeamTests : IAsyncLifetime
+    {
+        private readonly DockingFactory _factory;
+        private readonly HttpClient _client;
+        private readonly HttpClient _ecm = new HttpClient();
+        private readonly string _p = "t" + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+        public TeamTests(DockingFactory factory)
+        {
+            _factory = factory;
+            _client = factory.CreateClient();
+        }
+
+        /// <summary>
+        /// Department D (user a) with child department D2 (user b); user c elsewhere.
+        /// </summary>
+        public async Task InitializeAsync()
+        {
+            await StandInServer.StartAsync();
+            await OrgApiTests.EnsureEcmAsync(_factory);
+            var p = _p;
+            await DockingFactory.SqlAsync("insert into org_department (id, code, name, parent_id) values (@p0, @p0, '团队部', 'root-id'), (@p1, @p1, '团队二部', @p0)", p + "D", p + "D2");
+            await DockingFactory.SqlAsync("insert into org_user (user_id, user_account, user_name, user_maindid) values (@p0, @p0, '甲', @p3), (@p1, @p1, '乙', @p4), (@p2, @p2, '丙', 'root-id')",
+                p + "a", p + "b", p + "c", p + "D", p + "D2");
+        }
+
+        public Task DisposeAsync() => Task.CompletedTask;
+
+        private async Task<string> TokenAsync() => await _client.GetStringAsync("/docking/api/gettokenbyname?account=admin&ip=127.0.0.1");
+
+        private static async Task<List<string>> RowsAsync(string sql, params object[] values)
+        {
+            await using var connection = new MySqlConnection(DockingFactory.ConnectionString);
+            await connection.OpenAsync();
+            await using var command = new MySqlCommand(sql, connection);
+            for (var i = 0; i < values.Length; i++)
+            {
+                command.Parameters.AddWithValue("@p" + i, values[i]);
+            }
+
+            var list = new List<string>();
+            await using var reader = await command.ExecuteReaderAsync();
+            while (await reader.ReadAsync())
+            {
+                list.Add(reader.GetValue(0).ToString());
+            }
+
+            list.Sort(StringComparer.Ordinal);
+            return list;
+        }
+
+        /// <summary>
+        /// The accounts the ECM team of the folder holds.
+        /// </summary>
+        private async Task<List<string>> EcmTeamAsync(int folderId)
+        {
+            var users = JObject.Parse(await _ecm.GetStringAsync($"http://nginx/api/services/TeamMember/GetTeamUserList?token={await TokenAsync()}&teamFolderId={folderId}&pageNumber=1&pageSize=100"));
+            var ids = users["teamUser"].Select(u => (string)u["userId"]).ToArray();
+            return ids.Length == 0 ? new List<string>() : await RowsAsync($"select user_account from org_user where user_identityID in ({string.Join(",", ids.Select(int.Parse))})");
+        }
+
+        [Fact]
+        public async Task ATeamCreatedForAThirdUserGetsItsMembersIntoTheEcm()
+        {
+            var created = JObject.Parse(await (await _client.PostAsJsonAsync("/docking/api/createteam", new
+            {
+                name = "项目组", category = "1", token = await TokenAsync(), context = "ctx", thirdTag = _p, account = "admin",
+                thirduser = new { thirduid = _p, username = "第三方" }, users = new[] { _p + "a", _p + "b" }
+            })).Content.ReadAsStringAsync());
+            var teamId = (string)created["data"];
+            Assert.Equal(new[] { teamId }, await RowsAsync("select dataid from third_users_ref where third_uid = @p0", _p));
+            Assert.Equal(new[] { _p + "a", _p + "b" }, await RowsAsync("select useraccount from eform_zc_ecm_teammember where teamid = @p0", teamId));
+
+            Assert.Equal("true", await _client.GetStringAsync($"/docking/api/addteamempbyteamid?teamId={teamId}&batchno={teamId}&ecmteamid={teamId}&applyaccount=admin"));
+            Assert.Equal(new[] { _p + "a", _p + "b" }, await EcmTeamAsync((int)created["folder"]["id"]));
+        }
+
+        [Fact]
+        public async Task ATeamFolderIsCreatedWithTheChosenMembersAndAlignedWhenOneLeaves()
+        {
+            var chosen = await _client.PostAsJsonAsync("/api/custom-third/select-member-section", new
+            {
+                TeamId = _p, BatchNo = "1", OperatorId = "admin-id", DefaultUserStr = "成员",
+                Users = new[] { new { userid = _p + "c", useraccount = _p + "c", userstr = "丙" } },
+                Depts = new[] { new { id = _p + "D", text = "团队部" } }
+            });
+            Assert.Equal("true", await chosen.Content.ReadAsStringAsync());
+            Assert.Equal(new[] { _p + "a", _p + "b", _p + "c" }, await RowsAsync("select useraccount from eform_zc_ecm_teammember where teamid = @p0", _p));
+
+            var created = await _client.PostAsJsonAsync("/api/custom-third/team", new { TeamName = "团队", TeamSize = 100, TeamId = _p, BatchNo = "1", OprationUserId = "admin-id", CreateUserAccount = "admin" });
+            Assert.Equal("true", await created.Content.ReadAsStringAsync());
+            var ecmTeamId = int.Parse((await RowsAsync("select ecmteamid from eform_zc_ecm_team_main where teamid = @p0", _p)).Single());
+            var folderId = ecmTeamId + 1;
+            Assert.Equal(new[] { _p + "a", _p + "b", _p + "c" }, await EcmTeamAsync(folderId));
+
+            var left = (await RowsAsync("select user_identityID from org_user where user_account = @p0", _p + "b")).Single();
+            await _ecm.PostAsync("http://nginx/WebCore", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["module"] = "TeamManager", ["fun"] = "SaveTeamUserList", ["teamId"] = ecmTeamId.ToString(), ["djson"] = "[{\"userId\":\"" + left + "\"}]", ["token"] = await TokenAsync()
+            }));
+            Assert.Equal("true", await _client.GetStringAsync($"/api/custom-third/team-user-info-by-folder-id?account=admin&folderid={folderId}&teamid={ecmTeamId}"));
+            Assert.Equal(new[] { _p + "a", _p + "c" }, await RowsAsync("select useraccount from eform_zc_ecm_teammember where teamid = @p0", _p));
+
+            var edit = JObject.Parse(await _client.GetStringAsync($"/docking/api/beforeeditteam?account=admin&folderid={folderId}&teamid={ecmTeamId}"));
+            Assert.True((bool)edit["setresult"]);
+            var status = JObject.Parse(await _ecm.GetStringAsync($"http://nginx/api/services/TeamMember/GetTeamUserList?token={await TokenAsync()}&teamFolderId={folderId}&pageNumber=1&pageSize=100"));
+            Assert.All(status["teamUser"], u => Assert.Equal("0", (string)u["userStatus"]));
+        }
+
+        [Fact]
+        public async Task MembersAreChosenFromTheChildDepartmentsOfADepartment()
+        {
+            await _client.PostAsJsonAsync("/docking/api/chooseteammembers", new { DefaultDeptId = _p + "D", Token = await TokenAsync(), TeamId = _p, BatchNo = "1", OperatorId = "admin-id" });
+
+            Assert.Equal(new[] { _p + "b:团队二部" }, await RowsAsync("select concat(useraccount, ':', userdept) from eform_zc_ecm_teammember where teamid = @p0", _p));
+        }
+
+        [Fact]
+        public async Task TheLeadersOfAGroupAreItsMembersInTheDepartment()
+        {
+            await DockingFactory.SqlAsync("insert into org_group (id, code, name) values (@p0, @p0, '领导组')", _p + "G");
+            await DockingFactory.SqlAsync("insert into org_groupmember values (@p0, @p1), (@p0, @p2)", _p + "G", _p + "b", _p + "c");
+
+            var leaders = JArray.Parse(await _client.GetStringAsync($"/docking/api/getleaderlistbyusergroupcode?token={await TokenAsync()}&code={_p}G&deptid={_p}D"));
+
+            Assert.Equal(new[] { _p + "b" }, leaders.Select(l => (string)l["account"]));
+        }
+    }
+}
