@@ -29,7 +29,10 @@ namespace StandIns
         }
 
         private static readonly ConcurrentDictionary<int, Team> Teams = new ConcurrentDictionary<int, Team>();
-        private static int _lastId = 1000;
+        /// <summary>
+        /// 团队和文件夹的ID，从随机的起点递增（与之前运行留在数据库里的ID不重复）
+        /// </summary>
+        private static int _lastId = Random.Shared.Next(1, 100_000) * 10_000;
 
         /// <summary>
         /// /WebCore 的团队和文件夹操作；不认识的操作为 null
