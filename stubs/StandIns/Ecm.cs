@@ -269,7 +269,7 @@ namespace StandIns
                 case "OrgnizationManager.UndoImpersonate":
                     return Results.Json(new { result = LoginTokens.TryRemove((string)form["token"] ?? "", out _) ? 0 : 1 });
                 default:
-                    return await IsToken(sql, form["token"]) ? EcmTeams.WebCore(form) ?? Results.Json(new { result = 404, data = "unknown " + form["module"] + "." + form["fun"] })
+                    return await IsToken(sql, form["token"]) ? EcmTeams.WebCore(form) ?? await EcmFiles.WebCore(sql, form) ?? Results.Json(new { result = 404, data = "unknown " + form["module"] + "." + form["fun"] })
                         : Results.Json(new { result = 401, data = "token无效" });
             }
         }
@@ -311,7 +311,7 @@ namespace StandIns
 
         internal static async Task<bool> IsToken(Sql sql, string token) => await AccountOf(sql, token) != null;
 
-        private static async Task<string> AccountOf(Sql sql, string token)
+        internal static async Task<string> AccountOf(Sql sql, string token)
         {
             if (string.IsNullOrEmpty(token))
             {

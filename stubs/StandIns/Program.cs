@@ -37,6 +37,7 @@ namespace StandIns
             Ecm.Map(app, sql, config["integration-key"] ?? "ecm-integration-key");
             EcmThirdParty.Map(app, sql, config["util-token"] ?? "ecm-util-token");
             EcmTeams.Map(app, sql);
+            EcmFiles.Map(app, sql);
             Elasticsearch.Map(app);
             Cas.Map(app, config["cas-user"]);
             DingTalk.Map(app);

@@ -152,3 +152,62 @@ CREATE TABLE IF NOT EXISTS org_syncuserposition (
     type           INT,
     versions       VARCHAR(64)
 ) DEFAULT CHARSET = utf8mb4;
+
+-- the ECM's documents: files, their versions (content included), metadata, permissions, watermarks, shares and borrows
+CREATE TABLE IF NOT EXISTS dms_file (
+    file_id             INT NOT NULL PRIMARY KEY,
+    file_name           VARCHAR(256) NOT NULL,
+    file_path           VARCHAR(512),
+    parent_folder_id    INT NOT NULL DEFAULT 0,
+    creator_id          INT NOT NULL,
+    current_operator_id INT NOT NULL DEFAULT 0,
+    cur_ver_id          INT,
+    security_level_id   INT NOT NULL DEFAULT 0,
+    create_time         DATETIME NOT NULL,
+    modify_time         DATETIME NOT NULL
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS dms_fileversion (
+    ver_id             INT NOT NULL PRIMARY KEY,
+    file_id            INT NOT NULL,
+    ver_num_str        VARCHAR(16) NOT NULL,
+    content            LONGBLOB,
+    create_operator_id INT NOT NULL,
+    create_time        DATETIME NOT NULL,
+    remark             VARCHAR(512)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS dms_metadata (
+    file_id    INT NOT NULL,
+    attr_id    VARCHAR(128) NOT NULL,
+    attr_value VARCHAR(512),
+    PRIMARY KEY (file_id, attr_id)
+) DEFAULT CHARSET = utf8mb4;
+
+-- perm: file permission bits; ver_perm: 0 view, otherwise manage versions; permtype 10 = borrowed until end_date
+CREATE TABLE IF NOT EXISTS dms_permission (
+    id               INT AUTO_INCREMENT PRIMARY KEY,
+    file_id          INT NOT NULL,
+    user_identity_id INT NOT NULL,
+    perm             INT NOT NULL DEFAULT 0,
+    ver_perm         INT NOT NULL DEFAULT 0,
+    permtype         INT NOT NULL DEFAULT 0,
+    permcate_id      VARCHAR(64),
+    start_date       VARCHAR(32),
+    end_date         VARCHAR(32)
+) DEFAULT CHARSET = utf8mb4;
+
+CREATE TABLE IF NOT EXISTS dms_watermark (
+    watermark_id INT NOT NULL PRIMARY KEY,
+    folder_id    INT NOT NULL,
+    cfg          TEXT
+) DEFAULT CHARSET = utf8mb4;
+
+-- kind: share (DocShare/Create), saveshare (DocShare/SaveShare) or borrow (DocBorrow/Create); request is what was asked
+CREATE TABLE IF NOT EXISTS dms_share (
+    id          INT AUTO_INCREMENT PRIMARY KEY,
+    kind        VARCHAR(16) NOT NULL,
+    account     VARCHAR(128) NOT NULL,
+    request     TEXT,
+    create_time DATETIME NOT NULL
+) DEFAULT CHARSET = utf8mb4;
