@@ -28,7 +28,7 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await OrgApiTests.EnsureEcmAsync(_factory);
+            await _factory.EnsureEcmAsync();
             await SaveCasSettingAsync(true);
         }
 

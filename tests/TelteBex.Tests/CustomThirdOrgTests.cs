@@ -32,7 +32,7 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await OrgApiTests.EnsureEcmAsync(_factory);
+            await _factory.EnsureEcmAsync();
         }
 
         public Task DisposeAsync() => Task.CompletedTask;
@@ -44,28 +44,7 @@ namespace TelteBex.Tests
 
         private static async Task<string> CodeAsync(HttpResponseMessage response) => (string)JObject.Parse(await response.Content.ReadAsStringAsync())["code"];
 
-        private static async Task<List<string>> RowsAsync(string sql, params object[] values)
-        {
-            await using var connection = new MySqlConnection(DockingFactory.ConnectionString);
-            await connection.OpenAsync();
-            await using var command = new MySqlCommand(sql, connection);
-            for (var i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i]);
-            }
-
-            var list = new List<string>();
-            await using var reader = await command.ExecuteReaderAsync();
-            while (await reader.ReadAsync())
-            {
-                list.Add(reader.GetValue(0).ToString());
-            }
-
-            list.Sort(StringComparer.Ordinal);
-            return list;
-        }
-
-        private Task<List<string>> StatusAsync() => RowsAsync("select user_status from org_user where user_account = @p0", _p + "u");
+        private Task<List<string>> StatusAsync() => DockingFactory.RowsAsync("select user_status from org_user where user_account = @p0", _p + "u");
 
         private async Task DepartmentAndUserAsync()
         {
@@ -78,24 +57,24 @@ namespace TelteBex.Tests
         {
             await DepartmentAndUserAsync();
             Assert.Equal("0", await CodeAsync(await NoticeAsync("department", "insert", new { departmentCode = _p + "D2", departmentName = "二部", parentCode = _p + "D" })));
-            Assert.Equal(new[] { "ROOT" }, await RowsAsync("select p.code from org_department d join org_department p on p.id = d.parent_id where d.code = @p0", _p + "D"));
+            Assert.Equal(new[] { "ROOT" }, await DockingFactory.RowsAsync("select p.code from org_department d join org_department p on p.id = d.parent_id where d.code = @p0", _p + "D"));
 
             Assert.Equal("0", await CodeAsync(await NoticeAsync("user", "update", new
             {
                 loginName = _p + "u", name = "改名", userCode = _p + "U", status = true, department = new { departmentCode = _p + "D", main = true },
                 departments = new[] { new { departmentCode = _p + "D", main = true }, new { departmentCode = _p + "D2", main = false } }
             })));
-            Assert.Equal(new[] { _p + "D2:0", _p + "D:1" }, await RowsAsync(
+            Assert.Equal(new[] { _p + "D2:0", _p + "D:1" }, await DockingFactory.RowsAsync(
                 "select concat(p.code, ':', up.main) from org_userposition up join org_position p on p.id = up.position_id join org_user u on u.user_id = up.user_id where u.user_account = @p0", _p + "u"));
 
             Assert.Equal("0", await CodeAsync(await NoticeAsync("department", "update", new { departmentCode = _p + "D2", departmentName = "二部改", parentCode = "ROOT", sort = 2 })));
-            Assert.Equal(new[] { "二部改" }, await RowsAsync("select name from org_department where code = @p0", _p + "D2"));
+            Assert.Equal(new[] { "二部改" }, await DockingFactory.RowsAsync("select name from org_department where code = @p0", _p + "D2"));
 
             Assert.Equal("0", await CodeAsync(await NoticeAsync("user", "delete", new { loginName = _p + "u" })));
             Assert.Equal(new[] { "1" }, await StatusAsync());
             await DockingFactory.SqlAsync("delete from org_userposition where user_id = (select user_id from org_user where user_account = @p0)", _p + "u");
             Assert.Equal("0", await CodeAsync(await NoticeAsync("department", "delete", new { departmentCode = _p + "D2" })));
-            Assert.Empty(await RowsAsync("select id from org_department where code = @p0", _p + "D2"));
+            Assert.Empty(await DockingFactory.RowsAsync("select id from org_department where code = @p0", _p + "D2"));
         }
 
         [Fact]
@@ -121,7 +100,7 @@ namespace TelteBex.Tests
             var locked = await _client.PostAsJsonAsync("/api/custom-third/upadate-team-user", new { loginName = _p + "u", name = "团队用户", userCode = _p + "U", status = false, department = new { departmentCode = _p + "D", main = true } });
             Assert.Equal("true", await locked.Content.ReadAsStringAsync());
             Assert.Equal(new[] { "1" }, await StatusAsync());
-            Assert.Equal(new[] { "团队用户" }, await RowsAsync("select user_name from org_user where user_account = @p0", _p + "u"));
+            Assert.Equal(new[] { "团队用户" }, await DockingFactory.RowsAsync("select user_name from org_user where user_account = @p0", _p + "u"));
 
             await _client.PostAsJsonAsync("/api/custom-third/upadate-team-user", new { loginName = _p + "u", name = "团队用户", userCode = _p + "U", status = true, department = new { departmentCode = _p + "D", main = true } });
             Assert.Equal(new[] { "0" }, await StatusAsync());
@@ -135,7 +114,7 @@ namespace TelteBex.Tests
             var changed = await _client.PutAsJsonAsync("/api/custom-third/department?isthrow=1", new { departmentCode = _p + "D", departmentName = "停用部", parentCode = "ROOT", status = false });
 
             Assert.Equal("true", await changed.Content.ReadAsStringAsync());
-            Assert.Equal(new[] { "停用部" }, await RowsAsync("select name from org_department where code = @p0", _p + "D"));
+            Assert.Equal(new[] { "停用部" }, await DockingFactory.RowsAsync("select name from org_department where code = @p0", _p + "D"));
             Assert.Equal(new[] { "1" }, await StatusAsync());
         }
 
@@ -148,7 +127,7 @@ namespace TelteBex.Tests
 
             Assert.Equal("true", await ActAsync(new { code = _p + "D", accLocked = "1" }));
             Assert.Equal(new[] { "2" }, await StatusAsync());
-            Assert.Equal(new[] { _p + "D" }, await RowsAsync("select third_part_id from org_department where code = @p0", _p + "D"));
+            Assert.Equal(new[] { _p + "D" }, await DockingFactory.RowsAsync("select third_part_id from org_department where code = @p0", _p + "D"));
             Assert.Equal("true", await ActAsync(new { code = _p + "D", accLocked = "1" }));
             Assert.Equal(new[] { "0" }, await StatusAsync());
             Assert.Equal("true", await ActAsync(new { code = _p + "D" }));
@@ -166,7 +145,7 @@ namespace TelteBex.Tests
             Assert.Equal((3, "普通"), (all.Count, (string)users.Single()["securityLevelName"]));
 
             var secret = await _client.GetStringAsync("/api/custom-third/security-level-id-by-security-level-degree?code=20");
-            Assert.Equal((await RowsAsync("select security_level_id from dms_securitylevel where security_level_degree = 20"))[0], secret);
+            Assert.Equal((await DockingFactory.RowsAsync("select security_level_id from dms_securitylevel where security_level_degree = 20"))[0], secret);
             Assert.Equal("0", await _client.GetStringAsync("/api/custom-third/security-level-id-by-security-level-degree?code=secret"));
         }
     }

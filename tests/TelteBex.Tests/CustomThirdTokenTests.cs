@@ -33,7 +33,7 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await OrgApiTests.EnsureEcmAsync(_factory);
+            await _factory.EnsureEcmAsync();
             File.WriteAllText(StandInServer.OrgFile, JsonConvert.SerializeObject(new { appKey = "oa-client", appSecret = "oa-secret" }));
             await SaveClientAsync("oa-secret");
         }

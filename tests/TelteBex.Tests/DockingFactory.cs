@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using MySqlConnector;
+using TelteBex.Core;
+using TelteBex.Entity;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -48,6 +51,51 @@ namespace TelteBex.Tests
             }
 
             await command.ExecuteNonQueryAsync();
+        }
+
+        /// <summary>
+        /// The first column of the rows the SQL selects, as text, in ordinal order.
+        /// </summary>
+        public static async Task<List<string>> RowsAsync(string sql, params object[] values)
+        {
+            await using var connection = new MySqlConnection(ConnectionString);
+            await connection.OpenAsync();
+            await using var command = new MySqlCommand(sql, connection);
+            for (var i = 0; i < values.Length; i++)
+            {
+                command.Parameters.AddWithValue("@p" + i, values[i]);
+            }
+
+            var list = new List<string>();
+            await using var reader = await command.ExecuteReaderAsync();
+            while (await reader.ReadAsync())
+            {
+                list.Add(reader.IsDBNull(0) ? null : reader.GetValue(0).ToString());
+            }
+
+            list.Sort(StringComparer.Ordinal);
+            return list;
+        }
+
+        /// <summary>
+        /// The ECM login strategy that the org-sync job requires (持久集成).
+        /// </summary>
+        public static async Task EnableIntegrationLoginAsync()
+        {
+            await SqlAsync("delete from docking_appsetting where config_key = @p0", OptionType.LOGINSTRATEGYKEY);
+            await SqlAsync("insert into docking_appsetting values (@p0, '{\"EnableValidateInteg\":true}', now())", OptionType.LOGINSTRATEGYKEY);
+        }
+
+        /// <summary>
+        /// A top department, the operator account and the SDK setting, as an ECM admin would have them.
+        /// </summary>
+        public async Task EnsureEcmAsync()
+        {
+            await SqlAsync("insert ignore into org_department (id, code, name, master_position_id) values ('root-id', 'ROOT', '总公司', 'root-pos')");
+            await SqlAsync("insert ignore into org_position (id, code, name, dept_id, position_type) values ('root-pos', 'ROOT', '总公司', 'root-id', 1)");
+            await SqlAsync("insert ignore into org_user (user_id, user_account, user_name, user_maindid, user_mainpid) values ('admin-id', 'admin', '管理员', 'root-id', 'root-pos')");
+            await Services.GetRequiredService<AppSettinsService>().SaveSttingAsync(OptionType.SDKORGSYNCWORKKEY,
+                "{\"OperatorAccount\":\"admin\",\"IntegrationKey\":\"" + StandInServer.IntegrationKey + "\",\"EcmVersions\":5150}");
         }
     }
 }

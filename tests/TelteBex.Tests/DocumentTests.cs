@@ -35,11 +35,11 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await OrgApiTests.EnsureEcmAsync(_factory);
+            await _factory.EnsureEcmAsync();
             var f = _file;
             await DockingFactory.SqlAsync("insert into org_user (user_id, user_account, user_name, user_maindid) values (@p0, @p0, '乙', 'root-id')", "doc" + f);
-            _admin = int.Parse((await RowsAsync("select user_identityID from org_user where user_account = 'admin'")).Single());
-            var b = int.Parse((await RowsAsync("select user_identityID from org_user where user_account = @p0", "doc" + f)).Single());
+            _admin = int.Parse((await DockingFactory.RowsAsync("select user_identityID from org_user where user_account = 'admin'")).Single());
+            var b = int.Parse((await DockingFactory.RowsAsync("select user_identityID from org_user where user_account = @p0", "doc" + f)).Single());
             await DockingFactory.SqlAsync("insert into dms_file values (@p0, '合同.txt', '2\\\\合同.txt', @p0, @p1, @p2, @p3, 0, '2026-12-01 10:00:00', '2026-12-05 10:00:00')", f, _admin, b, f + 2);
             await DockingFactory.SqlAsync("insert into dms_fileversion values (@p0, @p2, '1.0', 'first version', @p3, '2026-12-01 10:00:00', '初稿'), (@p1, @p2, '2.0', 'second version!', @p4, '2026-12-05 10:00:00', '修订')",
                 f + 1, f + 2, f, _admin, b);
@@ -51,27 +51,6 @@ namespace TelteBex.Tests
         }
 
         public Task DisposeAsync() => Task.CompletedTask;
-
-        private static async Task<List<string>> RowsAsync(string sql, params object[] values)
-        {
-            await using var connection = new MySqlConnection(DockingFactory.ConnectionString);
-            await connection.OpenAsync();
-            await using var command = new MySqlCommand(sql, connection);
-            for (var i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i]);
-            }
-
-            var list = new List<string>();
-            await using var reader = await command.ExecuteReaderAsync();
-            while (await reader.ReadAsync())
-            {
-                list.Add(reader.GetValue(0).ToString());
-            }
-
-            list.Sort(StringComparer.Ordinal);
-            return list;
-        }
 
         [Fact]
         public async Task TheMetadataCarriesVersionPermissionsAndWatermarkAndAnUnknownFileHasNone()
@@ -118,11 +97,11 @@ namespace TelteBex.Tests
             });
             Assert.Equal("true", await shared.Content.ReadAsStringAsync());
             await _client.PostAsJsonAsync("/docking/api/createborrowpermission", new { token = _token, docId = _file.ToString(), expired = 7 });
-            Assert.Equal(new[] { "borrow", "saveshare", "share" }, await RowsAsync("select kind from dms_share where request like @p0", "%" + _file + "%"));
+            Assert.Equal(new[] { "borrow", "saveshare", "share" }, await DockingFactory.RowsAsync("select kind from dms_share where request like @p0", "%" + _file + "%"));
 
             var borrowed = await _client.PostAsJsonAsync("/api/custom-third/file-borrow", new { userid = "doc" + _file, fileId = _file.ToString(), account = "admin", permcateId = "3", startdate = "2026-12-10", enddate = "2026-12-20" });
             Assert.Equal("true", await borrowed.Content.ReadAsStringAsync());
-            Assert.Equal(new[] { "10:2026-12-20" }, await RowsAsync("select concat(permtype, ':', end_date) from dms_permission where file_id = @p0 and permtype = 10", _file));
+            Assert.Equal(new[] { "10:2026-12-20" }, await DockingFactory.RowsAsync("select concat(permtype, ':', end_date) from dms_permission where file_id = @p0 and permtype = 10", _file));
         }
 
         [Fact]

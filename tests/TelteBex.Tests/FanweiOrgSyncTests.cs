@@ -30,9 +30,8 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await OrgApiTests.EnsureEcmAsync(_factory);
-            await DockingFactory.SqlAsync("delete from docking_appsetting where config_key = @p0", OptionType.LOGINSTRATEGYKEY);
-            await DockingFactory.SqlAsync("insert into docking_appsetting values (@p0, '{\"EnableValidateInteg\":true}', now())", OptionType.LOGINSTRATEGYKEY);
+            await _factory.EnsureEcmAsync();
+            await DockingFactory.EnableIntegrationLoginAsync();
         }
 
         public Task DisposeAsync() => Task.CompletedTask;
@@ -48,27 +47,6 @@ namespace TelteBex.Tests
             }
 
             await command.ExecuteNonQueryAsync();
-        }
-
-        private static async Task<List<string>> RowsAsync(string sql, params object[] values)
-        {
-            await using var connection = new MySqlConnection(DockingFactory.ConnectionString);
-            await connection.OpenAsync();
-            await using var command = new MySqlCommand(sql, connection);
-            for (var i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i]);
-            }
-
-            var list = new List<string>();
-            await using var reader = await command.ExecuteReaderAsync();
-            while (await reader.ReadAsync())
-            {
-                list.Add(reader.GetString(0));
-            }
-
-            list.Sort(StringComparer.Ordinal);
-            return list;
         }
 
         private async Task<List<SyncMessageInfo>> SyncAsync(string serviceName)
@@ -94,8 +72,8 @@ namespace TelteBex.Tests
 
             Assert.DoesNotContain(messages, m => m.Message.StartsWith("组织同步出错"));
             Assert.Equal(new[] { "泛微总部>总公司", "财务部>泛微总部" },
-                await RowsAsync("select concat(d.name, '>', pd.name) from org_department d join org_department pd on pd.id = d.parent_id where d.code in (@p0, @p1)", p + "1", p + "2"));
-            Assert.Equal(new[] { "财务部" }, await RowsAsync(
+                await DockingFactory.RowsAsync("select concat(d.name, '>', pd.name) from org_department d join org_department pd on pd.id = d.parent_id where d.code in (@p0, @p1)", p + "1", p + "2"));
+            Assert.Equal(new[] { "财务部" }, await DockingFactory.RowsAsync(
                 "select p.name from org_userposition up join org_position p on p.id = up.position_id join org_user u on u.user_id = up.user_id where u.user_account = @p0", "fwapi" + p));
         }
 
@@ -111,17 +89,17 @@ namespace TelteBex.Tests
 
             var messages = await SyncAsync("FanweiDataBaseOrgSyncServices");
 
-            Assert.Equal(new[] { "上海分部>泛微集团", "人事部>上海分部", "招聘组>人事部", "泛微集团>总公司" }, await RowsAsync(
+            Assert.Equal(new[] { "上海分部>泛微集团", "人事部>上海分部", "招聘组>人事部", "泛微集团>总公司" }, await DockingFactory.RowsAsync(
                 "select concat(d.name, '>', pd.name) from org_department d join org_department pd on pd.id = d.parent_id where d.code in (@p0, @p1, @p2, @p3, @p4)",
                 "com_" + (i + 1), "com_" + (i + 2), "dept_" + (i + 10), "dept_" + (i + 11), "dept_" + (i + 12)));
-            Assert.Equal(new[] { "招聘组:高级职称" }, await RowsAsync(
+            Assert.Equal(new[] { "招聘组:高级职称" }, await DockingFactory.RowsAsync(
                 "select concat(p.name, ':', g.name) from org_user u join org_position p on p.id = u.user_mainpid join org_groupmember m on m.member_id = u.user_id join org_group g on g.id = m.group_id where u.user_account = @p0",
                 "fw" + i));
             Assert.Contains(messages, m => m.Message.Contains("用户姓名无账号,登录账号为空,不进行同步"));
 
             await EcologyAsync("update HrmResource set status = 5 where id = @p0", i + 101);
             await SyncAsync("FanweiDataBaseOrgSyncServices");
-            Assert.Equal(new[] { "1" }, await RowsAsync("select cast(user_status as char) from org_user where user_account = @p0", "fw" + i));
+            Assert.Equal(new[] { "1" }, await DockingFactory.RowsAsync("select cast(user_status as char) from org_user where user_account = @p0", "fw" + i));
         }
     }
 }

@@ -30,9 +30,8 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await OrgApiTests.EnsureEcmAsync(_factory);
-            await DockingFactory.SqlAsync("delete from docking_appsetting where config_key = @p0", OptionType.LOGINSTRATEGYKEY);
-            await DockingFactory.SqlAsync("insert into docking_appsetting values (@p0, '{\"EnableValidateInteg\":true}', now())", OptionType.LOGINSTRATEGYKEY);
+            await _factory.EnsureEcmAsync();
+            await DockingFactory.EnableIntegrationLoginAsync();
         }
 
         public Task DisposeAsync() => Task.CompletedTask;
@@ -57,27 +56,6 @@ namespace TelteBex.Tests
             }));
         }
 
-        private static async Task<List<string>> RowsAsync(string sql, params object[] values)
-        {
-            await using var connection = new MySqlConnection(DockingFactory.ConnectionString);
-            await connection.OpenAsync();
-            await using var command = new MySqlCommand(sql, connection);
-            for (var i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i]);
-            }
-
-            var list = new List<string>();
-            await using var reader = await command.ExecuteReaderAsync();
-            while (await reader.ReadAsync())
-            {
-                list.Add(reader.GetString(0));
-            }
-
-            list.Sort(StringComparer.Ordinal);
-            return list;
-        }
-
         private async Task<List<SyncMessageInfo>> SyncAsync(string serviceName, string appKey = "im-key")
         {
             WriteOrg();
@@ -85,10 +63,10 @@ namespace TelteBex.Tests
             return await OrgSyncTests.RunJobAsync(_client, serviceName);
         }
 
-        private Task<List<string>> TreeAsync() => RowsAsync(
+        private Task<List<string>> TreeAsync() => DockingFactory.RowsAsync(
             "select concat(d.name, '>', pd.name) from org_department d join org_department pd on pd.id = d.parent_id where d.code in (@p0, @p1, @p2)", D(1), D(2), D(3));
 
-        private Task<List<string>> PositionsAsync(string account) => RowsAsync(
+        private Task<List<string>> PositionsAsync(string account) => DockingFactory.RowsAsync(
             "select concat(p.name, ':', up.main) from org_userposition up join org_position p on p.id = up.position_id join org_user u on u.user_id = up.user_id where u.user_account = @p0", account);
 
         [Fact]

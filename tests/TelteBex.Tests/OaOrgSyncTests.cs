@@ -32,9 +32,8 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await OrgApiTests.EnsureEcmAsync(_factory);
-            await DockingFactory.SqlAsync("delete from docking_appsetting where config_key = @p0", OptionType.LOGINSTRATEGYKEY);
-            await DockingFactory.SqlAsync("insert into docking_appsetting values (@p0, '{\"EnableValidateInteg\":true}', now())", OptionType.LOGINSTRATEGYKEY);
+            await _factory.EnsureEcmAsync();
+            await DockingFactory.EnableIntegrationLoginAsync();
             var systemSettings = "[{\"Key\":\"interfacedomain\",\"Value\":\"http://127.0.0.1\"},{\"Key\":\"clientid\",\"Value\":\"oa-key\"}," +
                 "{\"Key\":\"clientsecret\",\"Value\":\"oa-secret\"},{\"Key\":\"granttype\",\"Value\":\"client_credentials\"}]";
             await _factory.Services.GetRequiredService<AppSettinsService>().SaveSttingAsync(OptionType.SYSTEMSETTINGKEY, systemSettings);
@@ -68,31 +67,10 @@ namespace TelteBex.Tests
             return await OrgSyncTests.RunJobAsync(_client, serviceName);
         }
 
-        private static async Task<List<string>> RowsAsync(string sql, params object[] values)
-        {
-            await using var connection = new MySqlConnection(DockingFactory.ConnectionString);
-            await connection.OpenAsync();
-            await using var command = new MySqlCommand(sql, connection);
-            for (var i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i]);
-            }
-
-            var list = new List<string>();
-            await using var reader = await command.ExecuteReaderAsync();
-            while (await reader.ReadAsync())
-            {
-                list.Add(reader.GetString(0));
-            }
-
-            list.Sort(StringComparer.Ordinal);
-            return list;
-        }
-
-        private Task<List<string>> TreeAsync() => RowsAsync(
+        private Task<List<string>> TreeAsync() => DockingFactory.RowsAsync(
             "select concat(d.name, '>', pd.name) from org_department d join org_department pd on pd.id = d.parent_id where d.code like @p0", _p + "%");
 
-        private Task<List<string>> PositionsAsync(string account) => RowsAsync(
+        private Task<List<string>> PositionsAsync(string account) => DockingFactory.RowsAsync(
             "select concat(p.name, ':', up.main) from org_userposition up join org_position p on p.id = up.position_id join org_user u on u.user_id = up.user_id where u.user_account = @p0",
             _p + account);
 
@@ -105,7 +83,7 @@ namespace TelteBex.Tests
 
             Assert.Equal(Tree, await TreeAsync());
             Assert.Equal(new[] { "测试组:1" }, await PositionsAsync("two"));
-            Assert.Empty(await RowsAsync("select user_id from org_user where user_account = @p0", _p + "three"));
+            Assert.Empty(await DockingFactory.RowsAsync("select user_id from org_user where user_account = @p0", _p + "three"));
         }
 
         [Fact]
@@ -124,9 +102,9 @@ namespace TelteBex.Tests
             await SyncAsync("HttpOrgSyncServices");
 
             Assert.Equal(Tree, await TreeAsync());
-            Assert.Equal(new[] { "总公司" }, await RowsAsync("select pp.name from org_position p join org_position pp on pp.id = p.parent_id where p.code = @p0", _p + "P"));
+            Assert.Equal(new[] { "总公司" }, await DockingFactory.RowsAsync("select pp.name from org_position p join org_position pp on pp.id = p.parent_id where p.code = @p0", _p + "P"));
             Assert.Equal(new[] { "研发部:1" }, await PositionsAsync("one"));
-            Assert.Empty(await RowsAsync("select user_id from org_user where user_account = @p0", _p + "three"));
+            Assert.Empty(await DockingFactory.RowsAsync("select user_id from org_user where user_account = @p0", _p + "three"));
         }
 
         [Fact]

@@ -34,17 +34,9 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await EnsureEcmAsync(_factory);
+            await _factory.EnsureEcmAsync();
         }
 
-        public static async Task EnsureEcmAsync(DockingFactory factory)
-        {
-            await DockingFactory.SqlAsync("insert ignore into org_department (id, code, name, master_position_id) values ('root-id', 'ROOT', '总公司', 'root-pos')");
-            await DockingFactory.SqlAsync("insert ignore into org_position (id, code, name, dept_id, position_type) values ('root-pos', 'ROOT', '总公司', 'root-id', 1)");
-            await DockingFactory.SqlAsync("insert ignore into org_user (user_id, user_account, user_name, user_maindid, user_mainpid) values ('admin-id', 'admin', '管理员', 'root-id', 'root-pos')");
-            await factory.Services.GetRequiredService<AppSettinsService>().SaveSttingAsync(OptionType.SDKORGSYNCWORKKEY,
-                "{\"OperatorAccount\":\"admin\",\"IntegrationKey\":\"" + StandInServer.IntegrationKey + "\",\"EcmVersions\":5150}");
-        }
 
         public Task DisposeAsync() => Task.CompletedTask;
 
@@ -156,7 +148,7 @@ namespace TelteBex.Tests
 
             Assert.Equal("Unrecognized", (string)(await PostAsync("/docking/api/CreateDepartment", new { Code = _code, Name = "x" }, HttpStatusCode.BadRequest))["code"]);
             Assert.Equal("D7001", (string)(await GetAsync("/docking/api/logffuserbyuseraccount?userAccount=admin", HttpStatusCode.BadRequest))["code"]);
-            await EnsureEcmAsync(_factory);
+            await _factory.EnsureEcmAsync();
         }
     }
 }

@@ -33,9 +33,8 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await OrgApiTests.EnsureEcmAsync(_factory);
-            await DockingFactory.SqlAsync("delete from docking_appsetting where config_key = @p0", OptionType.LOGINSTRATEGYKEY);
-            await DockingFactory.SqlAsync("insert into docking_appsetting values (@p0, '{\"EnableValidateInteg\":true}', now())", OptionType.LOGINSTRATEGYKEY);
+            await _factory.EnsureEcmAsync();
+            await DockingFactory.EnableIntegrationLoginAsync();
             await DockingFactory.SqlAsync("update org_syncconfig set config_isstart = 0");
             foreach (var table in new[] { "t_km_organ_info", "t_km_post_info", "t_km_user_role", "t_km_user_info" })
             {
@@ -113,28 +112,7 @@ namespace TelteBex.Tests
             throw new TimeoutException(string.Join("\n", messages.Select(m => m.Message)));
         }
 
-        private static async Task<List<string>> ColumnAsync(string sql, params object[] values)
-        {
-            await using var connection = new MySqlConnection(DockingFactory.ConnectionString);
-            await connection.OpenAsync();
-            await using var command = new MySqlCommand(sql, connection);
-            for (var i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i]);
-            }
-
-            var list = new List<string>();
-            await using var reader = await command.ExecuteReaderAsync();
-            while (await reader.ReadAsync())
-            {
-                list.Add(reader.IsDBNull(0) ? null : reader.GetValue(0).ToString());
-            }
-
-            list.Sort(StringComparer.Ordinal);
-            return list;
-        }
-
-        private Task<List<string>> UserPositionsAsync(string account) => ColumnAsync(
+        private Task<List<string>> UserPositionsAsync(string account) => DockingFactory.RowsAsync(
             "select concat(p.code, ':', up.main) from org_userposition up join org_position p on p.id = up.position_id join org_user u on u.user_id = up.user_id where u.user_account = @p0",
             account);
 
@@ -155,11 +133,11 @@ namespace TelteBex.Tests
             var messages = await RunJobAsync(_client, "DataBaseOrgSyncServices");
             Assert.DoesNotContain(messages, m => m.Message.StartsWith("组织同步出错"));
             Assert.Equal(new[] { p + "A1:" + p + "A", p + "A2:" + p + "A", p + "A3:" + p + "A", p + "A:" + p + "root" },
-                await ColumnAsync("select concat(d.code, ':', pd.code) from org_department d join org_department pd on pd.id = d.parent_id where d.code like @p0", p + "A%"));
-            Assert.Equal(new[] { p + "P1" }, await ColumnAsync("select code from org_position where code like @p0 and position_type = 0", p + "P%"));
+                await DockingFactory.RowsAsync("select concat(d.code, ':', pd.code) from org_department d join org_department pd on pd.id = d.parent_id where d.code like @p0", p + "A%"));
+            Assert.Equal(new[] { p + "P1" }, await DockingFactory.RowsAsync("select code from org_position where code like @p0 and position_type = 0", p + "P%"));
             Assert.Equal(new[] { p + "A1:0", p + "P1:1" }, await UserPositionsAsync(p + "lisi"));
-            Assert.Equal(new[] { p + "R1" }, await ColumnAsync("select g.code from org_groupmember m join org_group g on g.id = m.group_id join org_user u on u.user_id = m.member_id where u.user_account = @p0", p + "lisi"));
-            Assert.Empty(await ColumnAsync("select user_id from org_user where user_account = @p0", p + "zhaoliu"));
+            Assert.Equal(new[] { p + "R1" }, await DockingFactory.RowsAsync("select g.code from org_groupmember m join org_group g on g.id = m.group_id join org_user u on u.user_id = m.member_id where u.user_account = @p0", p + "lisi"));
+            Assert.Empty(await DockingFactory.RowsAsync("select user_id from org_user where user_account = @p0", p + "zhaoliu"));
 
             await DockingFactory.SqlAsync("update t_km_organ_info set organ_name = '营销部' where organ_code = @p0", p + "A2");
             await DockingFactory.SqlAsync("delete from t_km_organ_info where organ_code = @p0", p + "A3");
@@ -168,10 +146,10 @@ namespace TelteBex.Tests
 
             messages = await RunJobAsync(_client, "DataBaseOrgSyncServices");
             Assert.DoesNotContain(messages, m => m.Message.StartsWith("组织同步出错"));
-            Assert.Equal(new[] { "营销部" }, await ColumnAsync("select name from org_department where code = @p0", p + "A2"));
-            Assert.Empty(await ColumnAsync("select id from org_department where code = @p0", p + "A3"));
-            Assert.Equal(new[] { "1" }, await ColumnAsync("select user_status from org_user where user_account = @p0", p + "wangwu"));
-            Assert.Equal(new[] { "李四四" }, await ColumnAsync("select user_name from org_user where user_account = @p0", p + "lisi"));
+            Assert.Equal(new[] { "营销部" }, await DockingFactory.RowsAsync("select name from org_department where code = @p0", p + "A2"));
+            Assert.Empty(await DockingFactory.RowsAsync("select id from org_department where code = @p0", p + "A3"));
+            Assert.Equal(new[] { "1" }, await DockingFactory.RowsAsync("select user_status from org_user where user_account = @p0", p + "wangwu"));
+            Assert.Equal(new[] { "李四四" }, await DockingFactory.RowsAsync("select user_name from org_user where user_account = @p0", p + "lisi"));
             Assert.Equal(new[] { p + "A2:1" }, await UserPositionsAsync(p + "lisi"));
         }
 
@@ -185,10 +163,10 @@ namespace TelteBex.Tests
 
             await RunJobAsync(_client, "DataBaseOrgSyncServices");
 
-            Assert.Equal(new[] { "集团" }, await ColumnAsync("select dept_name from org_syncdepartment where dept_code = @p0", p + "A"));
-            Assert.Equal(new[] { p + "A" }, await ColumnAsync("select user_deptcode from org_syncuser where user_account = @p0", p + "lisi"));
-            Assert.Equal(new[] { p + "A:1" }, await ColumnAsync("select concat(up_positionid, ':', up_ismain) from org_syncuserposition where up_userid = @p0", p + "T01"));
-            Assert.Equal(new[] { "1" }, await ColumnAsync("select config_isstart from org_syncconfig where config_title = 'DataBaseOrgSyncServices'"));
+            Assert.Equal(new[] { "集团" }, await DockingFactory.RowsAsync("select dept_name from org_syncdepartment where dept_code = @p0", p + "A"));
+            Assert.Equal(new[] { p + "A" }, await DockingFactory.RowsAsync("select user_deptcode from org_syncuser where user_account = @p0", p + "lisi"));
+            Assert.Equal(new[] { p + "A:1" }, await DockingFactory.RowsAsync("select concat(up_positionid, ':', up_ismain) from org_syncuserposition where up_userid = @p0", p + "T01"));
+            Assert.Equal(new[] { "1" }, await DockingFactory.RowsAsync("select config_isstart from org_syncconfig where config_title = 'DataBaseOrgSyncServices'"));
             await DockingFactory.SqlAsync("update org_syncconfig set config_isstart = 0");
         }
 

@@ -33,7 +33,7 @@ namespace TelteBex.Tests
         public async Task InitializeAsync()
         {
             await StandInServer.StartAsync();
-            await OrgApiTests.EnsureEcmAsync(_factory);
+            await _factory.EnsureEcmAsync();
             var p = _p;
             await DockingFactory.SqlAsync("insert into org_department (id, code, name, parent_id) values (@p0, @p0, '团队部', 'root-id'), (@p1, @p1, '团队二部', @p0)", p + "D", p + "D2");
             await DockingFactory.SqlAsync("insert into org_user (user_id, user_account, user_name, user_maindid) values (@p0, @p0, '甲', @p3), (@p1, @p1, '乙', @p4), (@p2, @p2, '丙', 'root-id')",
@@ -44,27 +44,6 @@ namespace TelteBex.Tests
 
         private async Task<string> TokenAsync() => await _client.GetStringAsync("/docking/api/gettokenbyname?account=admin&ip=127.0.0.1");
 
-        private static async Task<List<string>> RowsAsync(string sql, params object[] values)
-        {
-            await using var connection = new MySqlConnection(DockingFactory.ConnectionString);
-            await connection.OpenAsync();
-            await using var command = new MySqlCommand(sql, connection);
-            for (var i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i]);
-            }
-
-            var list = new List<string>();
-            await using var reader = await command.ExecuteReaderAsync();
-            while (await reader.ReadAsync())
-            {
-                list.Add(reader.GetValue(0).ToString());
-            }
-
-            list.Sort(StringComparer.Ordinal);
-            return list;
-        }
-
         /// <summary>
         /// The accounts the ECM team of the folder holds.
         /// </summary>
@@ -72,7 +51,7 @@ namespace TelteBex.Tests
         {
             var users = JObject.Parse(await _ecm.GetStringAsync($"http://nginx/api/services/TeamMember/GetTeamUserList?token={await TokenAsync()}&teamFolderId={folderId}&pageNumber=1&pageSize=100"));
             var ids = users["teamUser"].Select(u => (string)u["userId"]).ToArray();
-            return ids.Length == 0 ? new List<string>() : await RowsAsync($"select user_account from org_user where user_identityID in ({string.Join(",", ids.Select(int.Parse))})");
+            return ids.Length == 0 ? new List<string>() : await DockingFactory.RowsAsync($"select user_account from org_user where user_identityID in ({string.Join(",", ids.Select(int.Parse))})");
         }
 
         [Fact]
@@ -84,8 +63,8 @@ namespace TelteBex.Tests
                 thirduser = new { thirduid = _p, username = "第三方" }, users = new[] { _p + "a", _p + "b" }
             })).Content.ReadAsStringAsync());
             var teamId = (string)created["data"];
-            Assert.Equal(new[] { teamId }, await RowsAsync("select dataid from third_users_ref where third_uid = @p0", _p));
-            Assert.Equal(new[] { _p + "a", _p + "b" }, await RowsAsync("select useraccount from eform_zc_ecm_teammember where teamid = @p0", teamId));
+            Assert.Equal(new[] { teamId }, await DockingFactory.RowsAsync("select dataid from third_users_ref where third_uid = @p0", _p));
+            Assert.Equal(new[] { _p + "a", _p + "b" }, await DockingFactory.RowsAsync("select useraccount from eform_zc_ecm_teammember where teamid = @p0", teamId));
 
             Assert.Equal("true", await _client.GetStringAsync($"/docking/api/addteamempbyteamid?teamId={teamId}&batchno={teamId}&ecmteamid={teamId}&applyaccount=admin"));
             Assert.Equal(new[] { _p + "a", _p + "b" }, await EcmTeamAsync((int)created["folder"]["id"]));
@@ -101,21 +80,21 @@ namespace TelteBex.Tests
                 Depts = new[] { new { id = _p + "D", text = "团队部" } }
             });
             Assert.Equal("true", await chosen.Content.ReadAsStringAsync());
-            Assert.Equal(new[] { _p + "a", _p + "b", _p + "c" }, await RowsAsync("select useraccount from eform_zc_ecm_teammember where teamid = @p0", _p));
+            Assert.Equal(new[] { _p + "a", _p + "b", _p + "c" }, await DockingFactory.RowsAsync("select useraccount from eform_zc_ecm_teammember where teamid = @p0", _p));
 
             var created = await _client.PostAsJsonAsync("/api/custom-third/team", new { TeamName = "团队", TeamSize = 100, TeamId = _p, BatchNo = "1", OprationUserId = "admin-id", CreateUserAccount = "admin" });
             Assert.Equal("true", await created.Content.ReadAsStringAsync());
-            var ecmTeamId = int.Parse((await RowsAsync("select ecmteamid from eform_zc_ecm_team_main where teamid = @p0", _p)).Single());
+            var ecmTeamId = int.Parse((await DockingFactory.RowsAsync("select ecmteamid from eform_zc_ecm_team_main where teamid = @p0", _p)).Single());
             var folderId = ecmTeamId + 1;
             Assert.Equal(new[] { _p + "a", _p + "b", _p + "c" }, await EcmTeamAsync(folderId));
 
-            var left = (await RowsAsync("select user_identityID from org_user where user_account = @p0", _p + "b")).Single();
+            var left = (await DockingFactory.RowsAsync("select user_identityID from org_user where user_account = @p0", _p + "b")).Single();
             await _ecm.PostAsync("http://nginx/WebCore", new FormUrlEncodedContent(new Dictionary<string, string>
             {
                 ["module"] = "TeamManager", ["fun"] = "SaveTeamUserList", ["teamId"] = ecmTeamId.ToString(), ["djson"] = "[{\"userId\":\"" + left + "\"}]", ["token"] = await TokenAsync()
             }));
             Assert.Equal("true", await _client.GetStringAsync($"/api/custom-third/team-user-info-by-folder-id?account=admin&folderid={folderId}&teamid={ecmTeamId}"));
-            Assert.Equal(new[] { _p + "a", _p + "c" }, await RowsAsync("select useraccount from eform_zc_ecm_teammember where teamid = @p0", _p));
+            Assert.Equal(new[] { _p + "a", _p + "c" }, await DockingFactory.RowsAsync("select useraccount from eform_zc_ecm_teammember where teamid = @p0", _p));
 
             var edit = JObject.Parse(await _client.GetStringAsync($"/docking/api/beforeeditteam?account=admin&folderid={folderId}&teamid={ecmTeamId}"));
             Assert.True((bool)edit["setresult"]);
@@ -128,7 +107,7 @@ namespace TelteBex.Tests
         {
             await _client.PostAsJsonAsync("/docking/api/chooseteammembers", new { DefaultDeptId = _p + "D", Token = await TokenAsync(), TeamId = _p, BatchNo = "1", OperatorId = "admin-id" });
 
-            Assert.Equal(new[] { _p + "b:团队二部" }, await RowsAsync("select concat(useraccount, ':', userdept) from eform_zc_ecm_teammember where teamid = @p0", _p));
+            Assert.Equal(new[] { _p + "b:团队二部" }, await DockingFactory.RowsAsync("select concat(useraccount, ':', userdept) from eform_zc_ecm_teammember where teamid = @p0", _p));
         }
 
         [Fact]
