@@ -1,6 +1,5 @@
 // Stand-in for SqlSugar (not served here): paged SQL queries and inserts.
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 

@@ -1,5 +1,5 @@
 // Stand-in for an Elasticsearch 7 node (127.0.0.1:9200): indices with aliases, documents held in memory,
-// _create/_doc writes, _delete_by_query and _search (bool, term, terms, match, range, match_all; sort, from/size, terms aggregation).
+// _create/_doc writes, _delete_by_query and _search (bool, term, match, range; sort, from/size, terms aggregation).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -59,17 +59,13 @@ namespace StandIns
                     : Error(409, "version_conflict_engine_exception", $"[{id}]: version conflict, document already exists");
             });
 
-            foreach (var route in new[] { "/{index}/_doc/{id}", "/{index}/_doc" })
+            es.MapMethods("/{index}/_doc/{id}", new[] { "PUT", "POST" }, async (string index, string id, HttpRequest request) =>
             {
-                es.MapMethods(route, new[] { "PUT", "POST" }, async (string index, HttpRequest request) =>
-                {
-                    var id = (string)request.RouteValues["id"] ?? Guid.NewGuid().ToString("N");
-                    var docs = Writable(index);
-                    var created = !docs.ContainsKey(id);
-                    docs[id] = (JsonObject)await Body(request);
-                    return Results.Json(Written(index, id, created ? "created" : "updated"), statusCode: created ? 201 : 200);
-                });
-            }
+                var docs = Writable(index);
+                var created = !docs.ContainsKey(id);
+                docs[id] = (JsonObject)await Body(request);
+                return Results.Json(Written(index, id, created ? "created" : "updated"), statusCode: created ? 201 : 200);
+            });
 
             es.MapPost("/{index}/_delete_by_query", async (string index, HttpRequest request) =>
             {
@@ -86,7 +82,7 @@ namespace StandIns
                 return Results.Json(new { took = 1, timed_out = false, total = deleted, deleted, batches = 1, failures = Array.Empty<object>() });
             });
 
-            es.MapMethods("/{index}/_search", new[] { "GET", "POST" }, async (string index, HttpRequest request) =>
+            es.MapPost("/{index}/_search", async (string index, HttpRequest request) =>
             {
                 var body = await Body(request) ?? new JsonObject();
                 var indices = Resolve(index).ToList();
@@ -227,15 +223,12 @@ namespace StandIns
             var (kind, spec) = q.First();
             switch (kind)
             {
-                case "match_all":
-                    return true;
                 case "bool":
                     var must = Clauses(spec["must"]).Concat(Clauses(spec["filter"])).ToList();
                     var should = Clauses(spec["should"]).ToList();
                     var minimum = (int?)spec["minimum_should_match"] ?? (must.Count == 0 && should.Count > 0 ? 1 : 0);
                     return must.All(c => Matches(c, doc)) && !Clauses(spec["must_not"]).Any(c => Matches(c, doc)) && should.Count(c => Matches(c, doc)) >= minimum;
                 case "term":
-                case "terms":
                 case "match":
                 case "range":
                     var (field, condition) = spec.AsObject().First(p => p.Key != "boost");
@@ -243,7 +236,6 @@ namespace StandIns
                     return kind switch
                     {
                         "term" => Same(value, condition is JsonObject t ? t["value"] : condition),
-                        "terms" => condition.AsArray().Any(c => Same(value, c)),
                         "match" => Words(condition is JsonObject m ? m["query"] : condition).Any(w => value?.ToString().Contains(w, StringComparison.OrdinalIgnoreCase) == true),
                         _ => InRange(value, condition.AsObject())
                     };

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -40,7 +39,7 @@ namespace TelteBex.Api.DockingHttpClient
 
         public async Task<object> GetAsync(string url, Dictionary<string, string> query = null, Dictionary<string, string> headers = null)
         {
-            return await SendAsync(HttpMethod.Get, query == null ? url : QueryHelpers.AddQueryString(url, query.ToDictionary(q => q.Key, q => (string)q.Value)), null, headers);
+            return await SendAsync(HttpMethod.Get, query == null ? url : QueryHelpers.AddQueryString(url, query), null, headers);
         }
 
         public async Task<object> PostAsync(string url, HttpContent content, Dictionary<string, string> headers = null)
