@@ -13,26 +13,21 @@ namespace TelteBex.Tests
     /// CAS login into the ECM through /docking/casauth/*, with the CAS and ECM stand-ins.
     /// </summary>
     [Collection("docking")]
-    public class CasLoginTests : IAsyncLifetime
+    public class CasLoginTests : DockingTests
     {
-        private readonly DockingFactory _factory;
         private readonly HttpClient _docking;
         private readonly HttpClient _cas = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
 
-        public CasLoginTests(DockingFactory factory)
+        public CasLoginTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
             _docking = factory.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false, HandleCookies = true, BaseAddress = new Uri("https://localhost") });
         }
 
-        public async Task InitializeAsync()
+        public override async Task InitializeAsync()
         {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
+            await base.InitializeAsync();
             await SaveCasSettingAsync(true);
         }
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         private async Task SaveCasSettingAsync(bool present)
         {

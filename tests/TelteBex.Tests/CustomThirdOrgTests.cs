@@ -17,25 +17,13 @@ namespace TelteBex.Tests
     /// disable-and-lock and the security levels.
     /// </summary>
     [Collection("docking")]
-    public class CustomThirdOrgTests : IAsyncLifetime
+    public class CustomThirdOrgTests : DockingTests
     {
-        private readonly DockingFactory _factory;
-        private readonly HttpClient _client;
         private readonly string _p = "n" + Guid.NewGuid().ToString("N").Substring(0, 6);
 
-        public CustomThirdOrgTests(DockingFactory factory)
+        public CustomThirdOrgTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
-
-        public async Task InitializeAsync()
-        {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
-        }
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         private async Task<HttpResponseMessage> NoticeAsync(string tag, string @event, object data, string isthrow = "0")
         {

@@ -18,27 +18,20 @@ namespace TelteBex.Tests
     /// CustomThirdService: the OA task routes against the "blue" portal stand-in, the client token and ECM impersonation.
     /// </summary>
     [Collection("docking")]
-    public class CustomThirdTokenTests : IAsyncLifetime
+    public class CustomThirdTokenTests : DockingTests
     {
-        private readonly DockingFactory _factory;
-        private readonly HttpClient _client;
         private readonly HttpClient _outside = new HttpClient();
 
-        public CustomThirdTokenTests(DockingFactory factory)
+        public CustomThirdTokenTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
 
-        public async Task InitializeAsync()
+        public override async Task InitializeAsync()
         {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
+            await base.InitializeAsync();
             File.WriteAllText(StandInServer.OrgFile, JsonConvert.SerializeObject(new { appKey = "oa-client", appSecret = "oa-secret" }));
             await SaveClientAsync("oa-secret");
         }
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         private Task SaveClientAsync(string secret) => _factory.Services.GetRequiredService<AppSettinsService>().SaveSttingAsync(OptionType.SYSTEMSETTINGKEY,
             "[{\"Key\":\"interfacedomain\",\"Value\":\"http://127.0.0.1\"},{\"Key\":\"clientid\",\"Value\":\"oa-client\"}," +

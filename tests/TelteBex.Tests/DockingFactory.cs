@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
@@ -23,6 +24,29 @@ namespace TelteBex.Tests
     }
 
     /// <summary>
+    /// A test class on the running program: the stand-ins are started and the ECM prepared before each test.
+    /// </summary>
+    public abstract class DockingTests : IAsyncLifetime
+    {
+        protected readonly DockingFactory _factory;
+        protected readonly HttpClient _client;
+
+        protected DockingTests(DockingFactory factory)
+        {
+            _factory = factory;
+            _client = factory.CreateClient();
+        }
+
+        public virtual async Task InitializeAsync()
+        {
+            await StandInServer.StartAsync();
+            await _factory.EnsureEcmAsync();
+        }
+
+        public Task DisposeAsync() => Task.CompletedTask;
+    }
+
+    /// <summary>
     /// The program as it starts, on the local MariaDB that stubs/setup.sh prepares.
     /// </summary>
     public class DockingFactory : WebApplicationFactory<Program>
@@ -40,9 +64,14 @@ namespace TelteBex.Tests
         /// <summary>
         /// Runs SQL of the test's own against edoc2v5; parameters are @p0, @p1 …
         /// </summary>
-        public static async Task SqlAsync(string sql, params object[] values)
+        public static Task SqlAsync(string sql, params object[] values) => SqlOnAsync(ConnectionString, sql, values);
+
+        /// <summary>
+        /// Runs SQL of the test's own against the database of the connection string.
+        /// </summary>
+        public static async Task SqlOnAsync(string connectionString, string sql, params object[] values)
         {
-            await using var connection = new MySqlConnection(ConnectionString);
+            await using var connection = new MySqlConnection(connectionString);
             await connection.OpenAsync();
             await using var command = new MySqlCommand(sql, connection);
             for (var i = 0; i < values.Length; i++)

@@ -15,27 +15,22 @@ namespace TelteBex.Tests
     /// CustomThirdService document routes against the ECM stand-in's file store.
     /// </summary>
     [Collection("docking")]
-    public class DocumentTests : IAsyncLifetime
+    public class DocumentTests : DockingTests
     {
-        private readonly DockingFactory _factory;
-        private readonly HttpClient _client;
         private readonly int _file = new Random().Next(100_000, 900_000) * 10;
         private string _token;
         private int _admin;
 
-        public DocumentTests(DockingFactory factory)
+        public DocumentTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
 
         /// <summary>
         /// A file of admin's with two versions (the second by user b, who may read it), metadata and a watermark on its folder.
         /// </summary>
-        public async Task InitializeAsync()
+        public override async Task InitializeAsync()
         {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
+            await base.InitializeAsync();
             var f = _file;
             await DockingFactory.SqlAsync("insert into org_user (user_id, user_account, user_name, user_maindid) values (@p0, @p0, '乙', 'root-id')", "doc" + f);
             _admin = int.Parse((await DockingFactory.RowsAsync("select user_identityID from org_user where user_account = 'admin'")).Single());
@@ -49,8 +44,6 @@ namespace TelteBex.Tests
             await DockingFactory.SqlAsync("insert into dms_watermark values (@p0, @p0, '{\"text\":\"机密\",\"color\":\"#f00\",\"size\":\"12\",\"rotate\":\"45\"}')", f);
             _token = await _client.GetStringAsync("/docking/api/gettokenbyname?account=admin&ip=127.0.0.1");
         }
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         [Fact]
         public async Task TheMetadataCarriesVersionPermissionsAndWatermarkAndAnUnknownFileHasNone()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
-using MySqlConnector;
 using Newtonsoft.Json;
 using TelteBex.Entity;
 using Xunit;
@@ -14,40 +13,22 @@ namespace TelteBex.Tests
     /// Org sync from Fanwei: the HrmService SOAP client against its stand-in, and the Fanwei HR database (ecology).
     /// </summary>
     [Collection("docking")]
-    public class FanweiOrgSyncTests : IAsyncLifetime
+    public class FanweiOrgSyncTests : DockingTests
     {
         private const string Ecology = "Server=127.0.0.1;Port=3306;Database=ecology;User ID=docking;Password=docking;";
-        private readonly HttpClient _client;
-        private readonly DockingFactory _factory;
         private readonly int _id = new Random().Next(1000, 9999) * 100;
 
-        public FanweiOrgSyncTests(DockingFactory factory)
+        public FanweiOrgSyncTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
 
-        public async Task InitializeAsync()
+        public override async Task InitializeAsync()
         {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
+            await base.InitializeAsync();
             await DockingFactory.EnableIntegrationLoginAsync();
         }
 
-        public Task DisposeAsync() => Task.CompletedTask;
-
-        private static async Task EcologyAsync(string sql, params object[] values)
-        {
-            await using var connection = new MySqlConnection(Ecology);
-            await connection.OpenAsync();
-            await using var command = new MySqlCommand(sql, connection);
-            for (var i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i]);
-            }
-
-            await command.ExecuteNonQueryAsync();
-        }
+        private static Task EcologyAsync(string sql, params object[] values) => DockingFactory.SqlOnAsync(Ecology, sql, values);
 
         private async Task<List<SyncMessageInfo>> SyncAsync(string serviceName)
         {

@@ -15,26 +15,19 @@ namespace TelteBex.Tests
     /// Org sync from DingTalk, Feishu and WeChat Work, against their https stand-ins serving one org file.
     /// </summary>
     [Collection("docking")]
-    public class ImOrgSyncTests : IAsyncLifetime
+    public class ImOrgSyncTests : DockingTests
     {
-        private readonly HttpClient _client;
-        private readonly DockingFactory _factory;
         private readonly int _base = new Random().Next(1000, 9999) * 1000;
 
-        public ImOrgSyncTests(DockingFactory factory)
+        public ImOrgSyncTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
 
-        public async Task InitializeAsync()
+        public override async Task InitializeAsync()
         {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
+            await base.InitializeAsync();
             await DockingFactory.EnableIntegrationLoginAsync();
         }
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         private string D(int n) => (_base + n).ToString();
 

@@ -17,22 +17,17 @@ namespace TelteBex.Tests
     /// Org sync from Seeyon, Landray and the UUMS system (HttpOrgSyncServices), against their stand-ins on one org file.
     /// </summary>
     [Collection("docking")]
-    public class OaOrgSyncTests : IAsyncLifetime
+    public class OaOrgSyncTests : DockingTests
     {
-        private readonly HttpClient _client;
-        private readonly DockingFactory _factory;
         private readonly string _p = "o" + Guid.NewGuid().ToString("N").Substring(0, 6);
 
-        public OaOrgSyncTests(DockingFactory factory)
+        public OaOrgSyncTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
 
-        public async Task InitializeAsync()
+        public override async Task InitializeAsync()
         {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
+            await base.InitializeAsync();
             await DockingFactory.EnableIntegrationLoginAsync();
             var systemSettings = "[{\"Key\":\"interfacedomain\",\"Value\":\"http://127.0.0.1\"},{\"Key\":\"clientid\",\"Value\":\"oa-key\"}," +
                 "{\"Key\":\"clientsecret\",\"Value\":\"oa-secret\"},{\"Key\":\"granttype\",\"Value\":\"client_credentials\"}]";
@@ -57,8 +52,6 @@ namespace TelteBex.Tests
                 }
             }));
         }
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         private async Task<List<SyncMessageInfo>> SyncAsync(string serviceName, string secret = "oa-secret")
         {

@@ -16,29 +16,13 @@ namespace TelteBex.Tests
     /// The EcmDepartment/EcmPosition/EcmUser/EcmUserGroup routes against the ECM stand-in.
     /// </summary>
     [Collection("docking")]
-    public class OrgApiTests : IAsyncLifetime
+    public class OrgApiTests : DockingTests
     {
-        private readonly DockingFactory _factory;
-        private readonly HttpClient _client;
         private readonly string _code = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        public OrgApiTests(DockingFactory factory)
+        public OrgApiTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
-
-        /// <summary>
-        /// A top department, the operator account and the SDK setting, as an ECM admin would have them.
-        /// </summary>
-        public async Task InitializeAsync()
-        {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
-        }
-
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         private async Task<JToken> SendAsync(HttpResponseMessage response, HttpStatusCode status = HttpStatusCode.OK)
         {

@@ -18,22 +18,17 @@ namespace TelteBex.Tests
     /// The org-sync engine from the program's routes: setorgsyncsetting, jobRunAction, the Quartz job and BaseOrgSyncService.
     /// </summary>
     [Collection("docking")]
-    public class OrgSyncTests : IAsyncLifetime
+    public class OrgSyncTests : DockingTests
     {
-        private readonly DockingFactory _factory;
-        private readonly HttpClient _client;
         private readonly string _p = "s" + Guid.NewGuid().ToString("N").Substring(0, 6);
 
-        public OrgSyncTests(DockingFactory factory)
+        public OrgSyncTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
 
-        public async Task InitializeAsync()
+        public override async Task InitializeAsync()
         {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
+            await base.InitializeAsync();
             await DockingFactory.EnableIntegrationLoginAsync();
             await DockingFactory.SqlAsync("update org_syncconfig set config_isstart = 0");
             foreach (var table in new[] { "t_km_organ_info", "t_km_post_info", "t_km_user_role", "t_km_user_info" })
@@ -41,8 +36,6 @@ namespace TelteBex.Tests
                 await DockingFactory.SqlAsync("delete from " + table);
             }
         }
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         /// <summary>
         /// Saves the setting through its route; the answer's body.

@@ -15,22 +15,18 @@ namespace TelteBex.Tests
     /// CustomThirdService: the process lists (eform procedures), the starters, the borrow list and the Excel export.
     /// </summary>
     [Collection("docking")]
-    public class ProcessListTests : IAsyncLifetime
+    public class ProcessListTests : DockingTests
     {
-        private readonly DockingFactory _factory;
-        private readonly HttpClient _client;
         private readonly string _u = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        public ProcessListTests(DockingFactory factory)
+        public ProcessListTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
 
         /// <summary>
         /// Three to-do tasks (two of the leave process), two done, two processes started by the user.
         /// </summary>
-        public async Task InitializeAsync()
+        public override async Task InitializeAsync()
         {
             var u = _u;
             await DockingFactory.SqlAsync("insert into eform_incident values (@p1, 'P1', 'leave', '请假流程', 'f1', 'F1', @p0, '张三', 'running', '2026-12-01 09:00:00', null, '请假', null, null), " +
@@ -41,8 +37,6 @@ namespace TelteBex.Tests
                 "(@p8, @p4, '初审', @p0, 'done', '2026-12-01 09:30:00', '2026-12-01 09:40:00', '可以')",
                 u, u + "T1", u + "T2", u + "T3", u + "I1", u + "I2", u + "I3", u + "T4", u + "T5");
         }
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         private async Task<JObject> PostAsync(string path, object body) => JObject.Parse(await (await _client.PostAsJsonAsync(path, body)).Content.ReadAsStringAsync());
 

@@ -14,33 +14,26 @@ namespace TelteBex.Tests
     /// CustomThirdService team routes against the ECM stand-in's teams and the eform team tables.
     /// </summary>
     [Collection("docking")]
-    public class TeamTests : IAsyncLifetime
+    public class TeamTests : DockingTests
     {
-        private readonly DockingFactory _factory;
-        private readonly HttpClient _client;
         private readonly HttpClient _ecm = new HttpClient();
         private readonly string _p = "t" + Guid.NewGuid().ToString("N").Substring(0, 6);
 
-        public TeamTests(DockingFactory factory)
+        public TeamTests(DockingFactory factory) : base(factory)
         {
-            _factory = factory;
-            _client = factory.CreateClient();
         }
 
         /// <summary>
         /// Department D (user a) with child department D2 (user b); user c elsewhere.
         /// </summary>
-        public async Task InitializeAsync()
+        public override async Task InitializeAsync()
         {
-            await StandInServer.StartAsync();
-            await _factory.EnsureEcmAsync();
+            await base.InitializeAsync();
             var p = _p;
             await DockingFactory.SqlAsync("insert into org_department (id, code, name, parent_id) values (@p0, @p0, '团队部', 'root-id'), (@p1, @p1, '团队二部', @p0)", p + "D", p + "D2");
             await DockingFactory.SqlAsync("insert into org_user (user_id, user_account, user_name, user_maindid) values (@p0, @p0, '甲', @p3), (@p1, @p1, '乙', @p4), (@p2, @p2, '丙', 'root-id')",
                 p + "a", p + "b", p + "c", p + "D", p + "D2");
         }
-
-        public Task DisposeAsync() => Task.CompletedTask;
 
         private async Task<string> TokenAsync() => await _client.GetStringAsync("/docking/api/gettokenbyname?account=admin&ip=127.0.0.1");
 

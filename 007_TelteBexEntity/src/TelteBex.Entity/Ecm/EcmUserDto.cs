@@ -67,6 +67,5 @@ namespace TelteBex.Entity
     [SugarTable("org_user")]
     public class EcmUser : EcmUserDto
     {
-        public int UserIdentityId { get; set; }
     }
 }

@@ -64,6 +64,11 @@ namespace TelteBex.Core.Orgsync.EcmService
         private void Message(string message, bool isError = false) => message.SyncMessageAppend(_orgSyncSetting.ServiceName, isError);
 
         /// <summary>
+        /// 记下一次 ECM 操作及其结果
+        /// </summary>
+        private void Message(string action, OrgResult result) => Message($"{action}|{(result.Success ? "成功" : "失败:" + result.Message)}", !result.Success);
+
+        /// <summary>
         /// 同步 parentCode 下的第三方部门到 ECM 部门 parent 之下（parentCode 为空时为第三方的顶级部门），然后同步职位
         /// </summary>
         public async Task SyncDepartment(string parentCode, EcmDepartmentDto parent)
@@ -82,7 +87,7 @@ namespace TelteBex.Core.Orgsync.EcmService
                         ecmDept.Name = dept.Name;
                         ecmDept.ParentId = parent.ID;
                         var changed = await _organizationSdkService.ChangeDepartmentAsync(ecmDept, parent);
-                        Message($"更新部门:{dept.Name}|code:{dept.Code}|{(changed.Success ? "成功" : "失败:" + changed.Message)}", !changed.Success);
+                        Message($"更新部门:{dept.Name}|code:{dept.Code}", changed);
                     }
                 }
                 else
@@ -96,13 +101,12 @@ namespace TelteBex.Core.Orgsync.EcmService
                         Sort = dept.Sort,
                         ThirdPartId = dept.ThirdPartId ?? dept.Code
                     });
+                    Message($"创建部门:{dept.Name}|code:{dept.Code}", created);
                     if (!created.Success)
                     {
-                        Message($"创建部门失败:{dept.Name}|code:{dept.Code}", true);
                         continue;
                     }
 
-                    Message($"创建部门:{dept.Name}|code:{dept.Code}");
                     ecmDept = new EcmDepartmentDto { ID = created.Id, Code = dept.Code, Name = dept.Name, ParentId = parent.ID, IdentityId = created.IdentityId, MasterPositionId = created.PositionId };
                     _ecmDepartmentByCode[dept.Code] = ecmDept;
                     var master = new EcmPositionDto { ID = created.PositionId, Code = dept.Code, Name = dept.Name, DeptId = created.Id, IdentityId = created.PositionIdentytiId, PositionType = 1 };
@@ -145,7 +149,7 @@ namespace TelteBex.Core.Orgsync.EcmService
                             ecmPosition.Name = position.Name;
                             ecmPosition.ParentId = parentId;
                             var changed = await _organizationSdkService.ChangePositionAsync(ecmPosition);
-                            Message($"更新职位:{position.Name}|code:{position.Code}|{(changed.Success ? "成功" : "失败:" + changed.Message)}", !changed.Success);
+                            Message($"更新职位:{position.Name}|code:{position.Code}", changed);
                         }
 
                         continue;
@@ -159,7 +163,7 @@ namespace TelteBex.Core.Orgsync.EcmService
                         Remark = position.Remark,
                         Sort = position.Sort
                     });
-                    Message($"创建职位:{position.Name}|code:{position.Code}|{(created.Success ? "成功" : "失败:" + created.Message)}", !created.Success);
+                    Message($"创建职位:{position.Name}|code:{position.Code}", created);
                     if (created.Success)
                     {
                         var deptId = _ecmPositionById.TryGetValue(parentId, out var parent) ? parent.DeptId : null;
@@ -195,14 +199,14 @@ namespace TelteBex.Core.Orgsync.EcmService
                     {
                         var changed = await _organizationSdkService.ChangeUserGroupAsync(new EcmUserGroupDto { Id = ecmGroup.ID, Code = group.Code, Name = group.Name, Remark = group.Remark });
                         ecmGroup.Name = group.Name;
-                        Message($"更新用户组:{group.Name}|code:{group.Code}|{(changed.Success ? "成功" : "失败:" + changed.Message)}", !changed.Success);
+                        Message($"更新用户组:{group.Name}|code:{group.Code}", changed);
                     }
 
                     continue;
                 }
 
                 var created = await _organizationSdkService.CreateUserGroupAsync(new EcmUserGroupDto { Code = group.Code, Name = group.Name, Remark = group.Remark });
-                Message($"创建用户组:{group.Name}|code:{group.Code}|{(created.Success ? "成功" : "失败:" + created.Message)}", !created.Success);
+                Message($"创建用户组:{group.Name}|code:{group.Code}", created);
                 if (created.Success)
                 {
                     _ecmGroupByCode[group.Code] = new EcmGroup { ID = created.Id, Code = group.Code, Name = group.Name };
@@ -223,7 +227,7 @@ namespace TelteBex.Core.Orgsync.EcmService
                     if (ecmUser != null && ecmUser.UserStatus != UserStatus.Resign)
                     {
                         var logoff = await _organizationSdkService.LogffUserAsync(ecmUser.UserId);
-                        Message($"注销离职用户:{user.UserName}|account:{user.UserAccount}|{(logoff.Success ? "成功" : "失败:" + logoff.Message)}", !logoff.Success);
+                        Message($"注销离职用户:{user.UserName}|account:{user.UserAccount}", logoff);
                     }
 
                     continue;
@@ -258,18 +262,18 @@ namespace TelteBex.Core.Orgsync.EcmService
                 if (ecmUser == null)
                 {
                     result = await _organizationSdkService.CreateUsersAsync(dto, positions, groupIds);
-                    Message($"创建用户:{user.UserName}|account:{user.UserAccount}|{(result.Success ? "成功" : "失败:" + result.Message)}", !result.Success);
+                    Message($"创建用户:{user.UserName}|account:{user.UserAccount}", result);
                     continue;
                 }
 
                 if (ecmUser.UserStatus == UserStatus.Resign)
                 {
                     result = await _organizationSdkService.ActivateUser(ecmUser.UserId, positions.Select(p => p.PositionId).ToList(), main);
-                    Message($"激活用户:{user.UserName}|account:{user.UserAccount}|{(result.Success ? "成功" : "失败:" + result.Message)}", !result.Success);
+                    Message($"激活用户:{user.UserName}|account:{user.UserAccount}", result);
                 }
 
                 result = await _organizationSdkService.ChangeUserAsync(dto, positions, groupIds);
-                Message($"更新用户:{user.UserName}|account:{user.UserAccount}|{(result.Success ? "成功" : "失败:" + result.Message)}", !result.Success);
+                Message($"更新用户:{user.UserName}|account:{user.UserAccount}", result);
             }
         }
 
