@@ -33,7 +33,7 @@ services.AddElasticSearch(options => options.Uris = builder.Configuration.GetSec
 var casBaseUrl = builder.Configuration["CasBaseUrl"];
 Environment.SetEnvironmentVariable("CasBaseUrl", casBaseUrl);
 services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme)
-    .AddCookie(CookieAuthenticationDefaults.AuthenticationScheme)
+    .AddCookie(CookieAuthenticationDefaults.AuthenticationScheme, options => options.LoginPath = "/docking/casauth/authorized")
     .AddCAS("CAS", options =>
     {
         options.CasServerUrlBase = casBaseUrl;

@@ -41,11 +41,11 @@ namespace TelteBex.Tests
         }
 
         /// <summary>
-        /// authorized → CAS login as the user → signin-cas → /docking/casauth/login; the Location it ends on.
+        /// authorized (or the start given) → CAS login as the user → signin-cas → /docking/casauth/login; the Location it ends on.
         /// </summary>
-        private async Task<Uri> SignInAsync(string user)
+        private async Task<Uri> SignInAsync(string user, string start = "/docking/casauth/authorized?returnUrl=/docking/casauth/login")
         {
-            var challenge = await _docking.GetAsync("/docking/casauth/authorized?returnUrl=/docking/casauth/login");
+            var challenge = await _docking.GetAsync(start);
             Assert.StartsWith("http://127.0.0.1/cas/login?service=", challenge.Headers.Location.ToString());
 
             var casLogin = await _cas.GetAsync(challenge.Headers.Location + "&username=" + user);
@@ -64,6 +64,15 @@ namespace TelteBex.Tests
             var token = System.Web.HttpUtility.ParseQueryString(ecm.Query)["token"];
             Assert.Contains("jump.html?token=" + token, System.Web.HttpUtility.ParseQueryString(ecm.Query)["url"]);
             Assert.Contains("\"data\":true", await _cas.GetStringAsync("http://nginx/api/services/Org/CheckUserTokenValidity?token=" + token));
+        }
+
+        [Fact]
+        public async Task LoginWithoutASessionSignsInAtCasFirst()
+        {
+            var authorized = (await _docking.GetAsync("/docking/casauth/login")).Headers.Location;
+            Assert.Equal("/docking/casauth/authorized", authorized.AbsolutePath);
+
+            Assert.Equal("/docking/ipvalidate.html", (await SignInAsync("admin", authorized.PathAndQuery)).AbsolutePath);
         }
 
         [Fact]

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 using Microsoft.AspNetCore.Mvc.Testing;
 using MySqlConnector;
 using TelteBex.Core;
@@ -47,6 +50,33 @@ namespace TelteBex.Tests
     }
 
     /// <summary>
+    /// The sync messages the program logs, as the messages they were (an error-level entry is an error message).
+    /// </summary>
+    public sealed class ProgramLog : ILoggerProvider, ILogger
+    {
+        public static readonly ConcurrentQueue<SyncMessageInfo> Messages = new ConcurrentQueue<SyncMessageInfo>();
+
+        public ILogger CreateLogger(string categoryName) => this;
+
+        public IDisposable BeginScope<TState>(TState state) => null;
+
+        public bool IsEnabled(LogLevel logLevel) => true;
+
+        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+        {
+            if (state is IReadOnlyList<KeyValuePair<string, object>> values && values.Any(v => v.Key == "SyncName"))
+            {
+                var value = values.ToDictionary(v => v.Key, v => v.Value?.ToString());
+                Messages.Enqueue(new SyncMessageInfo { SyncName = value["SyncName"], Message = value["Message"], IsError = logLevel == LogLevel.Error });
+            }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
     /// The program as it starts, on the local MariaDB that stubs/setup.sh prepares.
     /// </summary>
     public class DockingFactory : WebApplicationFactory<Program>
@@ -59,6 +89,7 @@ namespace TelteBex.Tests
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
             builder.ConfigureServices(services => services.Configure<HostOptions>(options => options.ShutdownTimeout = TimeSpan.FromSeconds(1)));
+            builder.ConfigureLogging(logging => logging.AddProvider(new ProgramLog()));
         }
 
         /// <summary>

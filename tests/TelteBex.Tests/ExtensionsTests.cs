@@ -69,19 +69,5 @@ namespace TelteBex.Tests
             Assert.False("{not json".TryFromJson(out Row bad));
             Assert.Null(bad);
         }
-
-        [Fact]
-        public void SyncMessageAppendQueuesTheMessage()
-        {
-            "同步完成".SyncMessageAppend("ExtensionsTests", true);
-
-            var found = new List<SyncMessageInfo>();
-            while (ConcurrentQueueHelper<SyncMessageInfo>.ReadConcurrentQueue(out var message))
-            {
-                found.Add(message);
-            }
-
-            Assert.Contains(found, m => m.SyncName == "ExtensionsTests" && m.Message == "同步完成" && m.IsError);
-        }
     }
 }

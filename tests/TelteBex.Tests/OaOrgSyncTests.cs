@@ -90,13 +90,13 @@ namespace TelteBex.Tests
         }
 
         [Fact]
-        public async Task TheUumsOrgIsReadWithItsClientTokenAndLeaversAreNotCreated()
+        public async Task TheUumsOrgIsReadWithItsClientTokenUsersHoldTheirPostAndLeaversAreNotCreated()
         {
             await SyncAsync("HttpOrgSyncServices");
 
             Assert.Equal(Tree, await TreeAsync());
             Assert.Equal(new[] { "总公司" }, await DockingFactory.RowsAsync("select pp.name from org_position p join org_position pp on pp.id = p.parent_id where p.code = @p0", _p + "P"));
-            Assert.Equal(new[] { "研发部:1" }, await PositionsAsync("one"));
+            Assert.Equal(new[] { "架构师:0", "研发部:1" }, await PositionsAsync("one"));
             Assert.Empty(await DockingFactory.RowsAsync("select user_id from org_user where user_account = @p0", _p + "three"));
         }
 

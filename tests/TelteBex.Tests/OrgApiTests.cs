@@ -60,12 +60,20 @@ namespace TelteBex.Tests
             var child = (string)await PostAsync("/docking/api/CreateDepartment", new { Code = _code + "c", Name = "前端组", ParentCode = _code });
             Assert.Equal(id, await ScalarAsync("select parent_id from org_department where id = @p0", child));
             Assert.Equal("RemoveDepartmentFail", (string)(await GetAsync("/docking/api/RemoveDepartment?deptCode=" + _code, HttpStatusCode.BadRequest))["code"]);
-            await PostAsync("/docking/api/changedepartment", new { Code = _code + "c", Name = "前端中心" }, HttpStatusCode.NoContent);
+            await PostAsync("/docking/api/changedepartment", new { Code = _code + "c", Name = "前端中心" });
             Assert.Equal(("前端中心", "root-id"), ((string)await ScalarAsync("select name from org_department where id = @p0", child),
                 (string)await ScalarAsync("select parent_id from org_department where id = @p0", child)));
 
             Assert.Equal(0, (int)await GetAsync("/docking/api/RemoveDepartment?deptCode=" + _code + "c"));
             Assert.Null(await ScalarAsync("select id from org_department where id = @p0", child));
+        }
+
+        [Fact]
+        public async Task AChangedDepartmentAnswersTheEcmMessageAndTakesItsSort()
+        {
+            var id = (string)await PostAsync("/docking/api/CreateDepartment", new { Code = _code, Name = "研发部", Sort = 3 });
+            Assert.Equal("修改成功", (string)await PostAsync("/docking/api/changedepartment", new { Code = _code, Name = "研发中心", ParentCode = "ROOT", Remark = "r", Sort = 9 }));
+            Assert.Equal(9, Convert.ToInt32(await ScalarAsync("select sort from org_department where id = @p0", id)));
         }
 
         [Fact]

@@ -8,8 +8,8 @@ using System.Threading.Tasks;
 using MySqlConnector;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using TelteBex.Api;
 using TelteBex.Entity;
+using TelteBex.Extensions;
 using Xunit;
 
 namespace TelteBex.Tests
@@ -65,29 +65,28 @@ namespace TelteBex.Tests
         }
 
         /// <summary>
-        /// Runs the job from jobRunAction and returns the sync messages of the service until the run ends.
+        /// Runs the job from jobRunAction and returns the sync messages of the service that the program logs from the run's start (开始同步) to its end.
         /// </summary>
         public static async Task<List<SyncMessageInfo>> RunJobAsync(HttpClient client, string serviceName)
         {
-            while (ConcurrentQueueHelper<SyncMessageInfo>.ReadConcurrentQueue(out _))
-            {
-            }
+            ProgramLog.Messages.Clear();
 
-            // a run of the same service that is still ending (it waits 10 s after an error) makes the new run return at once: trigger again then
+            // a run of the same service that is still ending (it waits 10 s after an error) makes the new run return at once: trigger again then,
+            // later than the program logs a run's first message (DockingWorks logs them on its next pass, up to 10 s on)
             var messages = new List<SyncMessageInfo>();
             var watch = Stopwatch.StartNew();
-            var triggered = TimeSpan.FromSeconds(-10);
+            var triggered = TimeSpan.FromSeconds(-20);
             while (watch.Elapsed < TimeSpan.FromSeconds(60))
             {
-                if (messages.Count == 0 && watch.Elapsed - triggered > TimeSpan.FromSeconds(5))
+                if (messages.Count == 0 && watch.Elapsed - triggered > TimeSpan.FromSeconds(15))
                 {
                     Assert.Equal("true", await client.GetStringAsync("/docking/api/jobRunAction"));
                     triggered = watch.Elapsed;
                 }
 
-                while (ConcurrentQueueHelper<SyncMessageInfo>.ReadConcurrentQueue(out var message))
+                while (ProgramLog.Messages.TryDequeue(out var message))
                 {
-                    if (message.SyncName != serviceName)
+                    if (message.SyncName != serviceName || messages.Count == 0 && message.Message != "开始同步")
                     {
                         continue;
                     }
@@ -161,6 +160,30 @@ namespace TelteBex.Tests
             Assert.Equal(new[] { p + "A:1" }, await DockingFactory.RowsAsync("select concat(up_positionid, ':', up_ismain) from org_syncuserposition where up_userid = @p0", p + "T01"));
             Assert.Equal(new[] { "1" }, await DockingFactory.RowsAsync("select config_isstart from org_syncconfig where config_title = 'DataBaseOrgSyncServices'"));
             await DockingFactory.SqlAsync("update org_syncconfig set config_isstart = 0");
+        }
+
+        [Fact]
+        public async Task SyncMessagesReachTheProgramLogWithErrorsAtErrorLevel()
+        {
+            ProgramLog.Messages.Clear();
+            "同步完成".SyncMessageAppend("OrgSyncTests");
+            "同步失败".SyncMessageAppend("OrgSyncTests", true);
+
+            var logged = new List<SyncMessageInfo>();
+            var watch = Stopwatch.StartNew();
+            while (logged.Count < 2 && watch.Elapsed < TimeSpan.FromSeconds(15))
+            {
+                await Task.Delay(100);
+                while (ProgramLog.Messages.TryDequeue(out var message))
+                {
+                    if (message.SyncName == "OrgSyncTests")
+                    {
+                        logged.Add(message);
+                    }
+                }
+            }
+
+            Assert.Equal(new[] { "同步完成:False", "同步失败:True" }, logged.Select(m => m.Message + ":" + m.IsError));
         }
 
         [Fact]

@@ -96,6 +96,20 @@ namespace TelteBex.Tests
         }
 
         [Fact]
+        public async Task AChosenUserKeepsItsOwnRoleWhereOthersTakeTheDefault()
+        {
+            await _client.PostAsJsonAsync("/api/custom-third/select-member-section", new
+            {
+                TeamId = _p, BatchNo = "1", OperatorId = "admin-id", DefaultUser = "3", DefaultUserStr = "成员",
+                Users = new object[] { new { userid = _p + "a", useraccount = _p + "a", userrole = "1", userrolestr = "负责人" }, new { userid = _p + "c", useraccount = _p + "c" } },
+                Depts = new[] { new { id = _p + "D2", text = "团队二部" } }
+            });
+
+            Assert.Equal(new[] { _p + "a:1:负责人", _p + "b:3:成员", _p + "c:3:成员" },
+                await DockingFactory.RowsAsync("select concat(useraccount, ':', userrole, ':', userrolestr) from eform_zc_ecm_teammember where teamid = @p0", _p));
+        }
+
+        [Fact]
         public async Task MembersAreChosenFromTheChildDepartmentsOfADepartment()
         {
             await _client.PostAsJsonAsync("/docking/api/chooseteammembers", new { DefaultDeptId = _p + "D", Token = await TokenAsync(), TeamId = _p, BatchNo = "1", OperatorId = "admin-id" });

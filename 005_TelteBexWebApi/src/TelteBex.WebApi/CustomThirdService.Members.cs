@@ -49,8 +49,22 @@ namespace TelteBex.WebApi
         /// </summary>
         private void AddSectionUser(SelectMemberSectionDto request, SectionUserDto user)
         {
-            userlist.Add(NewMember(request, user.userid, user.useraccount, user.userstr, user.userdept, user.userdeptid, "选择用户" + JsonConvert.SerializeObject(user)));
+            var member = NewMember(request, user.userid, user.useraccount, user.userstr, user.userdept, user.userdeptid, "选择用户" + JsonConvert.SerializeObject(user));
+            member.UserRole = OwnOrDefault(user.userrole, member.UserRole);
+            member.UserRoleStr = OwnOrDefault(user.userrolestr, member.UserRoleStr);
+            member.DocutmentPower = OwnOrDefault(user.docutmentpower, member.DocutmentPower);
+            member.DocumentPowerStr = OwnOrDefault(user.documentpowerstr, member.DocumentPowerStr);
+            member.UserType = OwnOrDefault(user.usertype, member.UserType);
+            member.UserStatus = user.userstatus == 0 ? member.UserStatus : user.userstatus.ToString();
+            member.UserStatusStr = OwnOrDefault(user.userstatusstr, member.UserStatusStr);
+            member.IsTakeEffect = OwnOrDefault(user.istakeeffect, member.IsTakeEffect);
+            userlist.Add(member);
         }
+
+        /// <summary>
+        /// 选中用户自带的值，未给出时用请求的默认值
+        /// </summary>
+        private static string OwnOrDefault(string own, string requestDefault) => string.IsNullOrEmpty(own) ? requestDefault : own;
 
         /// <summary>
         /// 把选中部门的用户记为团队成员

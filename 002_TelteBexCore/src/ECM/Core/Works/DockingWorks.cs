@@ -64,8 +64,13 @@ namespace TelteBex.Core.Works
         {
             AppSettinsService appSettinsService = App.GetService<AppSettinsService>();
             IMemoryCache _memoryCache = App.GetService<IMemoryCache>();
+            ILogger<DockingWorks> logger = App.GetService<ILogger<DockingWorks>>();
             while (!stoppingToken.IsCancellationRequested)
             {
+                while (ConcurrentQueueHelper<SyncMessageInfo>.ReadConcurrentQueue(out SyncMessageInfo message))
+                {
+                    logger.Log(message.IsError ? LogLevel.Error : LogLevel.Information, "{SyncName}：{Message}", message.SyncName, message.Message);
+                }
                 AppStingsDto setting = await appSettinsService.GetAppStingsByKeyAsync(OptionType.ORGSYNCWORKKEY);
                 if (setting == null || string.IsNullOrWhiteSpace(setting.ConfigJson))
                 {

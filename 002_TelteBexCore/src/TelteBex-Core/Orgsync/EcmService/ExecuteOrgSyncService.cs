@@ -278,7 +278,7 @@ namespace TelteBex.Core.Orgsync.EcmService
         }
 
         /// <summary>
-        /// 用户在 ECM 中的职位：第三方的用户职位关系，没有主职位时以用户的职位或部门为主职位，主职位只有一个
+        /// 用户在 ECM 中的职位：第三方的用户职位关系，没有主职位时以用户的职位或部门为主职位，有主职位时用户的职位是兼职职位，主职位只有一个
         /// </summary>
         private List<OrgPositionV2Dto> UserPositions(StorageUserDto user)
         {
@@ -286,6 +286,10 @@ namespace TelteBex.Core.Orgsync.EcmService
             if (!relations.Any(r => r.IsMain))
             {
                 relations.Insert(0, (string.IsNullOrWhiteSpace(user.PositionCode) ? user.DepartmentCode : user.PositionCode, true));
+            }
+            else if (!string.IsNullOrWhiteSpace(user.PositionCode) && relations.All(r => r.OrgCode != user.PositionCode))
+            {
+                relations.Add((user.PositionCode, false));
             }
 
             var positions = new List<OrgPositionV2Dto>();

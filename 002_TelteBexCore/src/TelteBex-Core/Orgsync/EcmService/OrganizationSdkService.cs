@@ -218,6 +218,7 @@ namespace TelteBex.Core.Orgsync.EcmService
                        var result = await this._dockingHttpClient.PostEntityAsync<ReturnValueResult<dynamic>>(url, content);
 
                        orgResult.Result = result.result;
+                       orgResult.Message = result.message;
                        orgResult.Success = true;
                        orgResult.IdentityId = oldDept.IdentityId;
 

@@ -124,6 +124,7 @@ namespace TelteBex.WebApi.Services.EcmDepartment
                 ParentId = parentInfo.ID,
                 Code = dto.Code,
                 Remark = dto.Remark,
+                Sort = dto.Sort,
                 IdentityId = department.IdentityId
             }, parentInfo);
             if (!result.Success)
