@@ -1,4 +1,4 @@
-// Stand-in for Furion (not served here): the DI scan, dynamic API controllers and the friendly-exception result.
+// Stand-in for Furion (not served here): the DI scan, dynamic API controllers, model validation and the exception results.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -54,6 +54,7 @@ namespace Furion
                 {
                     options.Conventions.Add(new DynamicApiConvention());
                     options.Filters.Add(new FriendlyExceptionFilter());
+                    options.Filters.Add(new DataValidationFilter());
                 })
                 .ConfigureApplicationPartManager(manager =>
                 {
@@ -137,17 +138,34 @@ namespace Furion
     }
 
     /// <summary>
-    /// 未捕获的友好异常 → HTTP 400 { code, message }
+    /// 未捕获的友好异常 → HTTP 400 { code, message }；其它异常 → HTTP 500 { code, message }
     /// </summary>
     internal class FriendlyExceptionFilter : IExceptionFilter
     {
         public void OnException(ExceptionContext context)
         {
-            if (context.Exception is AppFriendlyException exception)
+            context.Result = context.Exception is AppFriendlyException exception
+                ? new BadRequestObjectResult(new { code = exception.ErrorCode, message = exception.Message })
+                : new ObjectResult(new { code = 500, message = context.Exception.Message }) { StatusCode = 500 };
+            context.ExceptionHandled = true;
+        }
+    }
+
+    /// <summary>
+    /// 模型验证不通过 → 动作执行前答 HTTP 400 与各字段的验证消息
+    /// </summary>
+    internal class DataValidationFilter : IActionFilter
+    {
+        public void OnActionExecuting(ActionExecutingContext context)
+        {
+            if (!context.ModelState.IsValid)
             {
-                context.Result = new BadRequestObjectResult(new { code = exception.ErrorCode, message = exception.Message });
-                context.ExceptionHandled = true;
+                context.Result = new BadRequestObjectResult(context.ModelState);
             }
+        }
+
+        public void OnActionExecuted(ActionExecutedContext context)
+        {
         }
     }
 }

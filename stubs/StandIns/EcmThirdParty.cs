@@ -1,5 +1,5 @@
 // Stand-in for the ECM's third-party interface (/v2/thirdparty/*, header accessToken = the system util token):
-// org/info gives a department its rud and makes it the current object, msg/all answers that object, org/disable logs
+// org/info gives a department its rud and makes it the current object (an unknown code clears it), msg/all answers that object, org/disable logs
 // off its users, org/lock locks them (status 2) and user/unlock unlocks them.
 using System.Collections.Concurrent;
 using System.Linq;
@@ -25,6 +25,7 @@ namespace StandIns
                 var dept = (await sql.Rows("select id from org_department where code = @p0", Ecm.Text(body, "code"))).FirstOrDefault();
                 if (dept == null)
                 {
+                    Current.TryRemove(request.Headers["accessToken"], out _);
                     return Answer(1, "部门不存在");
                 }
 

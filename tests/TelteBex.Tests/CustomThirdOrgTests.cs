@@ -123,6 +123,18 @@ namespace TelteBex.Tests
         }
 
         [Fact]
+        public async Task AnUnknownDepartmentDisablesNobody()
+        {
+            await DepartmentAndUserAsync();
+            await _client.PostAsJsonAsync("/api/custom-third/disable-and-lock-net-account?isthrow=", new { code = _p + "D" });
+            await DockingFactory.SqlAsync("update org_user set user_status = 0 where user_account = @p0", _p + "u");
+
+            await _client.PostAsJsonAsync("/api/custom-third/disable-and-lock-net-account?isthrow=", new { code = _p + "nodept" });
+
+            Assert.Equal(new[] { "0" }, await StatusAsync());
+        }
+
+        [Fact]
         public async Task SecurityLevelsAreListedByTypeAndFoundByDegree()
         {
             await DockingFactory.SqlAsync("delete from dms_securitylevel");

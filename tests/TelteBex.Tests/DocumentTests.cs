@@ -98,6 +98,14 @@ namespace TelteBex.Tests
         }
 
         [Fact]
+        public async Task AShareWithoutReceiversAnswersItsReason()
+        {
+            var refused = await _client.PostAsJsonAsync("/api/custom-third/share-permission-andshare", new { account = "admin", title = "共享", power = "1", userlist = new object[0], filelist = new[] { new { entryType = 1, entryId = _file } } });
+
+            Assert.Equal((HttpStatusCode.InternalServerError, "接收人不能为空"), (refused.StatusCode, (string)JObject.Parse(await refused.Content.ReadAsStringAsync())["message"]));
+        }
+
+        [Fact]
         public async Task TheFileDepartmentIsComparedWithTheUsersTopLevelDepartment()
         {
             var same = JObject.Parse(await (await _client.PostAsJsonAsync("/docking/api/getcomparedeptresult", new { token = _token, fileId = _file.ToString(), userDeptId = "docteam" + _file })).Content.ReadAsStringAsync());

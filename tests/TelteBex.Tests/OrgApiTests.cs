@@ -77,6 +77,15 @@ namespace TelteBex.Tests
         }
 
         [Fact]
+        public async Task ARequestThatFailsItsValidationIsRefusedBeforeTheActionRuns()
+        {
+            var refused = await PostAsync("/docking/api/CreatePosition", new { Name = _code, ParentCode = "ROOT" }, HttpStatusCode.BadRequest);
+
+            Assert.Equal("职位编号不能为空", (string)refused["Code"][0]);
+            Assert.Null(await ScalarAsync("select id from org_position where name = @p0", _code));
+        }
+
+        [Fact]
         public async Task PositionsAreCreatedUnderAPositionChangedAndRemoved()
         {
             var id = (string)await PostAsync("/docking/api/CreatePosition", new { Code = _code, Name = "工程师", ParentCode = "ROOT" });
@@ -106,10 +115,10 @@ namespace TelteBex.Tests
             });
             Assert.Equal(2L, await ScalarAsync("select count(*) from org_userposition where user_id = @p0", userId));
             Assert.Equal(groupId, await ScalarAsync("select group_id from org_groupmember where member_id = @p0", userId));
-            Assert.Equal("D5004", (string)(await PostAsync("/docking/api/createuser", new { UserAccount = account, MainDepartmentCode = _code }, HttpStatusCode.BadRequest))["code"]);
-            Assert.Equal("D5003", (string)(await PostAsync("/docking/api/createuser", new { UserAccount = account + "x", MainDepartmentCode = "none" }, HttpStatusCode.BadRequest))["code"]);
+            Assert.Equal("D5004", (string)(await PostAsync("/docking/api/createuser", new { UserAccount = account, UserName = "张三", MainDepartmentCode = _code }, HttpStatusCode.BadRequest))["code"]);
+            Assert.Equal("D5003", (string)(await PostAsync("/docking/api/createuser", new { UserAccount = account + "x", UserName = "张三", MainDepartmentCode = "none" }, HttpStatusCode.BadRequest))["code"]);
 
-            await PostAsync("/docking/api/changeuser", new { UserAccount = account, UserName = "张三丰", UserCode = account, MainPositionCode = _code + "p" });
+            await PostAsync("/docking/api/changeuser", new { UserAccount = account, UserName = "张三丰", UserCode = account, MainDepartmentCode = _code, MainPositionCode = _code + "p" });
             Assert.Equal(("张三丰", positionId), ((string)await ScalarAsync("select user_name from org_user where user_id = @p0", userId),
                 (string)await ScalarAsync("select user_mainpid from org_user where user_id = @p0", userId)));
 
