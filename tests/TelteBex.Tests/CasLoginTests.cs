@@ -76,6 +76,12 @@ namespace TelteBex.Tests
         }
 
         [Fact]
+        public async Task AReturnAddressOutsideTheDockingEndsOnTheLoginInstead()
+        {
+            Assert.Equal("/docking/ipvalidate.html", (await SignInAsync("admin", "/docking/casauth/authorized?returnUrl=http://outside.example/")).AbsolutePath);
+        }
+
+        [Fact]
         public async Task AnUnknownUserOrAMissingSettingEndsOnTheErrorPage()
         {
             var unknown = await SignInAsync("nobody");

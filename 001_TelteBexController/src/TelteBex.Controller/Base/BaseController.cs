@@ -47,7 +47,7 @@ namespace TelteBex.Controller
         {
             string urlEcm = uri.Scheme + "://" + uri.Host;
             urlEcm += (uri.Port != 80 && uri.Port != 443) ? (":" + uri.Port.ToString()) : "";
-            string reurl = urlEcm + "/jump.html?token=" + token + "&returnUrl=" + HttpUtility.UrlDecode(returnUrl);
+            string reurl = urlEcm + "/jump.html?token=" + token + "&returnUrl=" + HttpUtility.UrlEncode(HttpUtility.UrlDecode(returnUrl));
             reurl = HttpUtility.UrlEncode(reurl);
             string url = urlEcm + "/docking/ipvalidate.html?url=" + reurl + "&token=" + token;
             Response.Cookies.Delete("returnUrl");

@@ -103,7 +103,7 @@ namespace TelteBex.Controller
                     }
                 }
 
-                Request.Cookies.TryGetValue("returnUrl", out returnUrl);
+                returnUrl = Request.Cookies.TryGetValue("returnUrl", out var cookieReturnUrl) ? cookieReturnUrl : returnUrl;
                 returnUrl = string.IsNullOrWhiteSpace(returnUrl) ? integrationStting.EcmUrl : returnUrl;
                 returnUrl = uriEcm.PathAndQuery.Length > 1 ? integrationStting.EcmUrl : returnUrl;
                 return RedirectEcm(uriEcm, token, returnUrl);
@@ -124,7 +124,7 @@ namespace TelteBex.Controller
         {
             AuthenticationProperties authenticationProperties = new AuthenticationProperties
             {
-                RedirectUri = returnUrl,
+                RedirectUri = Url.IsLocalUrl(returnUrl) ? returnUrl : "/docking/casauth/login",
             };
             await HttpContext.ChallengeAsync("CAS", authenticationProperties);
         }
