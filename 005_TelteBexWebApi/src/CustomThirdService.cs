@@ -85,6 +85,10 @@ namespace TelteBex.WebApi
                 }
             }
 
+            if (dept == null && position == null)
+            {
+                throw Oops.Oh(ErrorCodes.D5001);
+            }
             user.UserEmail = data.email;
             user.UserName = data.name;
             user.UserMobile = data.phone;

@@ -1,5 +1,5 @@
 // Stand-in for the ECM's teams (kept in memory): TeamManager.CreateTeam, WebClient.CreateFolder under the team area
-// (folder 7), TeamManager.SaveTeamUserList and SetTeamEmployeeStatus through /WebCore, TeamMember/GetTeamUserList;
+// (folder 7), TeamManager.SaveTeamUserList and SetTeamEmployeeStatus through /WebCore, TeamMember/GetTeamUserList (paged);
 // and the org reads the team routes walk: child departments, users by id, groups by code and their users.
 using System;
 using System.Collections.Concurrent;
@@ -82,7 +82,7 @@ namespace StandIns
 
         public static void Map(WebApplication app, Sql sql)
         {
-            app.MapGet("/api/services/TeamMember/GetTeamUserList", async (string token, int teamFolderId) =>
+            app.MapGet("/api/services/TeamMember/GetTeamUserList", async (string token, int teamFolderId, int pageNumber, int pageSize) =>
             {
                 var team = Teams.Values.FirstOrDefault(t => t.FolderId == teamFolderId);
                 if (!await Ecm.IsToken(sql, token) || team == null)
@@ -94,7 +94,8 @@ namespace StandIns
                 {
                     result = 0,
                     totalCount = team.Members.Count,
-                    teamUser = team.Members.Select(m => new { TeamId = team.Id.ToString(), UserId = m.Key, UserName = m.Value, UserStatus = team.EmployeeStatus ? "1" : "0" })
+                    teamUser = team.Members.Skip((pageNumber - 1) * pageSize).Take(pageSize)
+                        .Select(m => new { TeamId = team.Id.ToString(), UserId = m.Key, UserName = m.Value, UserStatus = team.EmployeeStatus ? "1" : "0" })
                 });
             });
 

@@ -1,5 +1,5 @@
 // Stand-in for Seeyon OA's REST API (/seeyon/rest/*): token by app id and secret, units (top departments of the org file),
-// sub-units (their children), departments under a sub-unit and members of a department.
+// sub-units (their children), departments under a sub-unit and members of a department (these two paged by pageNo and pageSize).
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -30,10 +30,12 @@ namespace StandIns
 
             app.MapGet("/seeyon/rest/orgAccounts/{id}", (string id, string token) => Authorized(token, org => org.Children(id).Select((d, i) => Unit(d, i))));
 
-            app.MapGet("/seeyon/rest/orgDepartments/all/{id}", (string id, string token) => Authorized(token, org => org.Descendants(id).Select((d, i) => Unit(d, i))));
+            app.MapGet("/seeyon/rest/orgDepartments/all/{id}", (string id, string token, int pageNo, int pageSize) => Authorized(token, org =>
+                org.Descendants(id).Select((d, i) => Unit(d, i)).Skip((pageNo - 1) * pageSize).Take(pageSize)));
 
-            app.MapGet("/seeyon/rest/orgMembers/all/{deptId}", (string deptId, string token) => Authorized(token, org =>
-                org.Users.Where(u => u.Departments.Contains(deptId)).Select(u => new { loginName = u.Account, orgDepartmentId = u.Departments.First(), isValid = u.Active })));
+            app.MapGet("/seeyon/rest/orgMembers/all/{deptId}", (string deptId, string token, int pageNo, int pageSize) => Authorized(token, org =>
+                org.Users.Where(u => u.Departments.Contains(deptId)).Select(u => new { loginName = u.Account, orgDepartmentId = u.Departments.First(), isValid = u.Active })
+                    .Skip((pageNo - 1) * pageSize).Take(pageSize)));
         }
 
         private static object Unit(ThirdDept dept, int index) => new

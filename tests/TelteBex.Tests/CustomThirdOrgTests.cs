@@ -77,6 +77,8 @@ namespace TelteBex.Tests
             Assert.Equal("D5005", await CodeAsync(await NoticeAsync("user", "insert", new { loginName = _p + "v", userCode = _p + "U", department = new { departmentCode = _p + "D" } })));
             Assert.Equal("D5003", await CodeAsync(await NoticeAsync("user", "insert", new { loginName = _p + "v", department = new { departmentCode = "none" } })));
             Assert.Equal("D5010", await CodeAsync(await NoticeAsync("user", "delete", new { loginName = _p + "none" })));
+            Assert.Equal("D5001", await CodeAsync(await NoticeAsync("user", "insert", new { loginName = _p + "v", name = "无部门", status = true })));
+            Assert.Equal("D5001", await CodeAsync(await NoticeAsync("user", "update", new { loginName = _p + "u", name = "无部门", status = true })));
             Assert.Equal("0", await CodeAsync(await NoticeAsync("user", "insert", new { loginName = _p + "w", name = "只有职位", status = true, position = new { positionCode = _p + "D" } })));
         }
 
@@ -92,6 +94,7 @@ namespace TelteBex.Tests
 
             await _client.PostAsJsonAsync("/api/custom-third/upadate-team-user", new { loginName = _p + "u", name = "团队用户", userCode = _p + "U", status = true, department = new { departmentCode = _p + "D", main = true } });
             Assert.Equal(new[] { "0" }, await StatusAsync());
+            Assert.Equal("D5001", await CodeAsync(await _client.PostAsJsonAsync("/api/custom-third/upadate-team-user", new { loginName = _p + "u", name = "团队用户", status = true })));
         }
 
         [Fact]

@@ -79,7 +79,18 @@ namespace TelteBex.Tests
         [Fact]
         public async Task AnImpersonationTokenIsRefusedOnceCancelled()
         {
-            var token = await _client.GetStringAsync("/docking/api/gettokenbyname?account=admin&ip=127.0.0.1");
+            // the ECM's protocol set to https: its host is still found
+            Environment.SetEnvironmentVariable("HTTP_PROTOCOL_TYPE", "https");
+            string token;
+            try
+            {
+                token = await _client.GetStringAsync("/docking/api/gettokenbyname?account=admin&ip=127.0.0.1");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("HTTP_PROTOCOL_TYPE", null);
+            }
+
             Assert.Contains("\"data\":true", await _outside.GetStringAsync("http://nginx/api/services/Org/CheckUserTokenValidity?token=" + token));
 
             Assert.Equal("true", await _client.GetStringAsync("/docking/api/cancellationbytoken?token=" + token));

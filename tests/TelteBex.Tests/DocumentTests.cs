@@ -74,6 +74,7 @@ namespace TelteBex.Tests
 
             var list = JArray.Parse(await _client.GetStringAsync($"/docking/api/getfileversionlist?fileId={_file}&token={_token}&pageCurrent=1&pageSize=10"));
             Assert.Equal(new[] { "1.0", "2.0" }, list.Select(v => (string)v["version"]));
+            Assert.Equal("[]", await _client.GetStringAsync($"/docking/api/getfileversionlist?fileId={_file}&token={_token}&pageCurrent=2&pageSize=10"));
 
             var rights = JObject.Parse(await _client.GetStringAsync($"/api/custom-third/dir-right-sec-level-by-file?fileId={_file}&token={_token}&pageNumber=1&pageSize=10"));
             Assert.Equal((2, 1), ((int)rights["totalCount"], (int)rights["fileVerPermission"]));
@@ -113,6 +114,12 @@ namespace TelteBex.Tests
 
             var other = JObject.Parse(await (await _client.PostAsJsonAsync("/docking/api/getcomparedeptresult", new { token = _token, fileId = _file.ToString(), userDeptId = "root-id" })).Content.ReadAsStringAsync());
             Assert.False((bool)other["isdeptauth"]);
+
+            // a file whose metadata names no department, and a user department that resolves to none
+            await DockingFactory.SqlAsync("insert into dms_file values (@p0, '无部门.txt', '2\\\\无部门.txt', @p0, @p1, 0, null, 0, now(), now())", _file + 5, _admin);
+            await DockingFactory.SqlAsync("insert into dms_metadata values (@p0, 'eformdropdownlist1', '研发部')", _file + 5);
+            var none = JObject.Parse(await (await _client.PostAsJsonAsync("/docking/api/getcomparedeptresult", new { token = _token, fileId = (_file + 5).ToString(), userDeptId = "nodept" })).Content.ReadAsStringAsync());
+            Assert.False((bool)none["isdeptauth"]);
         }
     }
 }

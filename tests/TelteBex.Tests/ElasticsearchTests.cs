@@ -89,6 +89,12 @@ namespace TelteBex.Tests
             Assert.Equal((3, 3, 2), (result.TotalRows, result.TotalPage, result.PageNo));
             Assert.Equal(new[] { _run + "3" }, result.Rows);
 
+            var shouldWithinMust = await Engine.SearchAsync<Orglog>(0, 10, s => s, q => QueryBuilder<Orglog>.Create(q)
+                .Must(m => m.Term(t => t.Field(f => f.Account).Value(_run)))
+                .Should(m => m.Term(t => t.Field(f => f.OperationType).Value(1)))
+                .Build());
+            Assert.Equal(3, shouldWithinMust.Total);
+
             var aggregated = await Engine.AggregateAsync<Orglog>(q => q.Term(t => t.Field(f => f.Account).Value(_run)),
                 a => a.Terms("contents", t => t.Field(f => f.OperationContent)));
             Assert.Equal(new[] { ("content1", 3L), ("content0", 2L) }, aggregated.Aggregations.Terms("contents").Buckets.Select(b => (b.Key, b.DocCount ?? 0)));

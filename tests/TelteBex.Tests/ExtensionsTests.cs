@@ -67,6 +67,7 @@ namespace TelteBex.Tests
             Assert.True(new Row { Name = "x", Age = 1 }.ToJson().TryFromJson(out Row row));
             Assert.Equal(("x", 1), (row.Name, row.Age));
             Assert.False("{not json".TryFromJson(out Row bad));
+            Assert.False("{not json".TryFromJson(out int number));
             Assert.Null(bad);
         }
     }

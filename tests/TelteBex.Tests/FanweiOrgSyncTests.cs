@@ -30,17 +30,17 @@ namespace TelteBex.Tests
 
         private static Task EcologyAsync(string sql, params object[] values) => DockingFactory.SqlOnAsync(Ecology, sql, values);
 
-        private async Task<List<SyncMessageInfo>> SyncAsync(string serviceName)
+        private async Task<List<SyncMessageInfo>> SyncAsync(string serviceName, string baseUrl = "http://127.0.0.1")
         {
             await OrgSyncTests.SaveSettingAsync(_client, OrgSyncTests.Setting(serviceName, "ROOT", extra: new
             {
-                BaseUrl = "http://127.0.0.1", ThirdDataBaseConnectStr = Ecology, ThirdDatabaseType = 0, IsDiscrepancyDel = false
+                BaseUrl = baseUrl, ThirdDataBaseConnectStr = Ecology, ThirdDatabaseType = 0, IsDiscrepancyDel = false
             }));
             return await OrgSyncTests.RunJobAsync(_client, serviceName);
         }
 
         [Fact]
-        public async Task TheHrmServiceIsReadPageByPageIntoTheEcm()
+        public async Task TheHrmServiceIsReadPageByPageOverHttpsIntoTheEcm()
         {
             var p = _id.ToString();
             File.WriteAllText(StandInServer.OrgFile, JsonConvert.SerializeObject(new
@@ -49,7 +49,8 @@ namespace TelteBex.Tests
                 users = new[] { new { id = p + "7", account = "fwapi" + p, name = "甲", active = true, departments = new[] { p + "2" } } }
             }));
 
-            var messages = await SyncAsync("FanweiOrgSyncServices");
+            // over https: the stand-ins' https port, whose certificate this machine trusts for the mapped names
+            var messages = await SyncAsync("FanweiOrgSyncServices", "https://oapi.dingtalk.com");
 
             Assert.DoesNotContain(messages, m => m.Message.StartsWith("组织同步出错"));
             Assert.Equal(new[] { "泛微总部>总公司", "财务部>泛微总部" },

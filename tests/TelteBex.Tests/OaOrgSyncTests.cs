@@ -80,6 +80,22 @@ namespace TelteBex.Tests
         }
 
         [Fact]
+        public async Task SeeyonReadsTheMembersOfADepartmentPageByPage()
+        {
+            File.WriteAllText(StandInServer.OrgFile, JsonConvert.SerializeObject(new
+            {
+                appKey = "oa-key",
+                appSecret = "oa-secret",
+                departments = new[] { new { id = _p + "E", name = "华东公司", parentId = "0" }, new { id = _p + "E1", name = "研发部", parentId = _p + "E" } },
+                users = Enumerable.Range(0, 1001).Select(i => new { id = _p + i, account = _p + "m" + i, name = "成员", active = true, departments = new[] { _p + "E1" } })
+            }));
+
+            await SyncAsync("SeeyonHttpOrgSyncServices");
+
+            Assert.Equal(new[] { "1001" }, await DockingFactory.RowsAsync("select count(*) from org_user where user_account like @p0", _p + "m%"));
+        }
+
+        [Fact]
         public async Task LandrayGivesEveryHolderOfAPostThatPost()
         {
             await SyncAsync("LanDrayOrgSyncServices");
@@ -87,6 +103,7 @@ namespace TelteBex.Tests
             Assert.Equal(Tree, await TreeAsync());
             Assert.Equal(new[] { "架构师:0", "研发部:1" }, await PositionsAsync("one"));
             Assert.Equal(new[] { "架构师:0", "测试组:1" }, await PositionsAsync("two"));
+            Assert.Empty(await DockingFactory.RowsAsync("select user_id from org_user where user_account = @p0", _p + "three"));
         }
 
         [Fact]

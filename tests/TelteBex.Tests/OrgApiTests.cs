@@ -118,7 +118,8 @@ namespace TelteBex.Tests
             Assert.Equal("D5004", (string)(await PostAsync("/docking/api/createuser", new { UserAccount = account, UserName = "张三", MainDepartmentCode = _code }, HttpStatusCode.BadRequest))["code"]);
             Assert.Equal("D5003", (string)(await PostAsync("/docking/api/createuser", new { UserAccount = account + "x", UserName = "张三", MainDepartmentCode = "none" }, HttpStatusCode.BadRequest))["code"]);
 
-            await PostAsync("/docking/api/changeuser", new { UserAccount = account, UserName = "张三丰", UserCode = account, MainDepartmentCode = _code, MainPositionCode = _code + "p" });
+            await PostAsync("/docking/api/changeuser", new { UserAccount = account, UserName = "张三丰", UserCode = account, MainDepartmentCode = _code, MainPositionCode = _code + "p", DepartmentCodes = new[] { _code } });
+            Assert.Equal(2L, await ScalarAsync("select count(*) from org_userposition where user_id = @p0", userId));
             Assert.Equal(("张三丰", positionId), ((string)await ScalarAsync("select user_name from org_user where user_id = @p0", userId),
                 (string)await ScalarAsync("select user_mainpid from org_user where user_id = @p0", userId)));
 

@@ -5,10 +5,16 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.DependencyInjection;
 using MySqlConnector;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Quartz;
+using TelteBex.Api;
+using TelteBex.Core.Works;
 using TelteBex.Entity;
+using TelteBex.Entity.Enumerate;
 using TelteBex.Extensions;
 using Xunit;
 
@@ -165,6 +171,16 @@ namespace TelteBex.Tests
         [Fact]
         public async Task SyncMessagesReachTheProgramLogWithErrorsAtErrorLevel()
         {
+            // a setting without a schedule: the program reads it (its _sync mark) and goes on logging
+            var unscheduled = Setting("DataBaseOrgSyncServices", "ROOT", extra: new { OrgsyncCron = "" });
+            await SaveSettingAsync(_client, unscheduled);
+            var read = Stopwatch.StartNew();
+            while (_factory.Services.GetRequiredService<IMemoryCache>().Get("DataBaseOrgSyncServices_sync")?.ToString() != Cryptography.Md5Encrypt(JsonConvert.SerializeObject(unscheduled), true)
+                && read.Elapsed < TimeSpan.FromSeconds(15))
+            {
+                await Task.Delay(100);
+            }
+
             ProgramLog.Messages.Clear();
             "同步完成".SyncMessageAppend("OrgSyncTests");
             "同步失败".SyncMessageAppend("OrgSyncTests", true);
@@ -184,6 +200,20 @@ namespace TelteBex.Tests
             }
 
             Assert.Equal(new[] { "同步完成:False", "同步失败:True" }, logged.Select(m => m.Message + ":" + m.IsError));
+        }
+
+        [Fact]
+        public async Task StoppingTheJobLeavesTheSchedulerRunningAndStartResumesIt()
+        {
+            var quartz = _factory.Services.GetRequiredService<QuartzHelper>();
+            var scheduler = await _factory.Services.GetRequiredService<ISchedulerFactory>().GetScheduler();
+            var trigger = new TriggerKey("OrgSyncWorkJob", "trigger");
+            await quartz.TriggerAction("OrgSyncWorkJob", "group", JobAction.create);
+
+            Assert.True((bool)await quartz.TriggerAction("OrgSyncWorkJob", "group", JobAction.STOP));
+            Assert.Equal((false, TriggerState.Paused), (scheduler.IsShutdown, await scheduler.GetTriggerState(trigger)));
+            Assert.True((bool)await quartz.TriggerAction("OrgSyncWorkJob", "group", JobAction.START));
+            Assert.Equal(TriggerState.Normal, await scheduler.GetTriggerState(trigger));
         }
 
         [Fact]

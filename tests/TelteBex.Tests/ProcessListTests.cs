@@ -90,6 +90,12 @@ namespace TelteBex.Tests
             Assert.Equal(new[] { "状态", "流程名称", "任务名称" }, new[] { sheet.GetRow(0).GetCell(0).StringCellValue, sheet.GetRow(0).GetCell(1).StringCellValue, sheet.GetRow(0).GetCell(2).StringCellValue });
             Assert.Equal(2, sheet.LastRowNum);
             Assert.Equal("初审", sheet.GetRow(1).GetCell(2).StringCellValue);
+
+            // the documented "name, format" form, its folder part dropped: the file keeps to the upload folder with its extension
+            var named = JObject.Parse(await _client.GetStringAsync($"/docking/api/exportdonetasklistbyuserid?userid={_u}&fileName=../{_u}b, xlsx&startTime="));
+            Assert.Equal($"/docking/UploadFile/{DateTime.Now:yyyyMMdd}/{_u}b.xlsx", (string)named["path"]);
+            await using var namedFile = await _client.GetStreamAsync((string)named["path"]);
+            Assert.Equal(2, new XSSFWorkbook(namedFile).GetSheet("我的已办").LastRowNum);
         }
     }
 }

@@ -67,6 +67,7 @@ namespace TelteBex.Tests
             await client.PostAsync("/docking/api/saveloginintegrationsetting", Form(("key", OptionType.LOGININTEGRATIONKEY), ("data", "{\"Secret\":\"s\",\"AuthType\":\"3\"}")));
             var present = JObject.Parse(await client.GetStringAsync("/docking/api/getdiyloginsetting"));
             Assert.Equal("3", (string)present["authType"]);
+            Assert.Null(present["secret"]);
         }
 
         [Fact]

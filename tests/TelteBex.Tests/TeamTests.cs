@@ -96,6 +96,23 @@ namespace TelteBex.Tests
         }
 
         [Fact]
+        public async Task AlignmentReadsEveryPageOfTheTeamFolder()
+        {
+            var more = Enumerable.Range(0, 100).Select(i => _p + "m" + i);
+            await DockingFactory.SqlAsync("insert into org_user (user_id, user_account, user_name, user_maindid) values " + string.Join(", ", more.Select(m => $"('{m}', '{m}', '成员', '{_p}D')")));
+            await _client.PostAsJsonAsync("/api/custom-third/select-member-section", new
+            {
+                TeamId = _p, BatchNo = "1", OperatorId = "admin-id", DefaultUserStr = "成员", Depts = new[] { new { id = _p + "D", text = "团队部" } }
+            });
+            await _client.PostAsJsonAsync("/api/custom-third/team", new { TeamName = "大团队", TeamSize = 200, TeamId = _p, BatchNo = "1", OprationUserId = "admin-id", CreateUserAccount = "admin" });
+            var ecmTeamId = int.Parse((await DockingFactory.RowsAsync("select ecmteamid from eform_zc_ecm_team_main where teamid = @p0", _p)).Single());
+
+            // 102 members: the ECM lists the folder over two pages of 100
+            Assert.Equal("true", await _client.GetStringAsync($"/api/custom-third/team-user-info-by-folder-id?account=admin&folderid={ecmTeamId + 1}&teamid={ecmTeamId}"));
+            Assert.Equal(new[] { "102" }, await DockingFactory.RowsAsync("select count(*) from eform_zc_ecm_teammember where teamid = @p0", _p));
+        }
+
+        [Fact]
         public async Task AChosenUserKeepsItsOwnRoleWhereOthersTakeTheDefault()
         {
             await _client.PostAsJsonAsync("/api/custom-third/select-member-section", new
@@ -107,6 +124,9 @@ namespace TelteBex.Tests
 
             Assert.Equal(new[] { _p + "a:1:负责人", _p + "b:3:成员", _p + "c:3:成员" },
                 await DockingFactory.RowsAsync("select concat(useraccount, ':', userrole, ':', userrolestr) from eform_zc_ecm_teammember where teamid = @p0", _p));
+
+            var nobody = await _client.PostAsJsonAsync("/api/custom-third/select-member-section", new { TeamId = _p });
+            Assert.Equal("x90001", (string)JObject.Parse(await nobody.Content.ReadAsStringAsync())["code"]);
         }
 
         [Fact]

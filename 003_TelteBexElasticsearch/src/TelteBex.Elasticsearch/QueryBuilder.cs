@@ -33,20 +33,22 @@ namespace TelteBex.Elasticsearch
             }
 
             Nest.QueryContainer container = null;
+            Nest.QueryContainer should = null;
 
             foreach (var queryWrapper in this._queryWrappers)
             {
                 container = queryWrapper.QueryType switch
                 {
                     QueryType.Must => container && queryWrapper.Query(this._descriptor),
-                    QueryType.Should => container || queryWrapper.Query(this._descriptor),
                     QueryType.MustNot => container && !queryWrapper.Query(this._descriptor),
                     QueryType.Filter => container && +queryWrapper.Query(this._descriptor),
                     _ => container
                 };
+                // Should 之间相或，整体再与 Must 等条件相与
+                should = queryWrapper.QueryType == QueryType.Should ? should || queryWrapper.Query(this._descriptor) : should;
             }
 
-            return container;
+            return container && should;
         }
 
         public QueryBuilder<T> Must(Func<Nest.QueryContainerDescriptor<T>, Nest.QueryContainer> query, bool condition = true)

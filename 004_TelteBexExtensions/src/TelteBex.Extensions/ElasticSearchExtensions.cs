@@ -13,7 +13,7 @@ namespace TelteBex.Extensions
 
             if (@throw)
             {
-                throw response.OriginalException;
+                throw response.OriginalException ?? new System.Exception(response.DebugInformation);
             }
 
             return false;

@@ -30,6 +30,7 @@ namespace TelteBex.Extensions
             catch (JsonException)
             {
                 @object = default;
+                return false;
             }
 
             return @object is not null;

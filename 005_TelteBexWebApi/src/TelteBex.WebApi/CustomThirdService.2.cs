@@ -56,6 +56,17 @@ namespace TelteBex.WebApi
                 param.Add("pageSize", "100");
                 string url = $"{BaseHost.TrimEnd('/')}/api/services/TeamMember/GetTeamUserList";
                 var result = await _dockingHttpClient.GetEntityAsync<TeamUsersResultDto>(url, param);
+                for (int page = 2; result.result == 0 && result.teamUser?.Count < result.totalCount; page++)
+                {
+                    //成员多于一页时取其余各页
+                    param["pageNumber"] = page.ToString();
+                    var next = await _dockingHttpClient.GetEntityAsync<TeamUsersResultDto>(url, param);
+                    if (next.result != 0 || next.teamUser == null || next.teamUser.Count == 0)
+                    {
+                        break;
+                    }
+                    result.teamUser.AddRange(next.teamUser);
+                }
                 if (result.result==0 && result.totalCount>0)
                 {
                     List<int> useridlist = new List<int>();

@@ -94,7 +94,7 @@ namespace TelteBex.WebApi
 
                 if (exportTasks.Count > 0)
                 {
-                    TelteBex.Core.Common.ExcelHelper.SaveExcelFile(fileName,"我的已办", fileDirectory, exportTasks);
+                    fileName = TelteBex.Core.Common.ExcelHelper.SaveExcelFile(fileName,"我的已办", fileDirectory, exportTasks);
                     return new { success = true, code = 200, message = "导出成功", path = "/docking/UploadFile/" + today3 + "/" + fileName };
                 }
                 return new { success = false, code = 200, message = "暂无数据" };
@@ -350,7 +350,7 @@ namespace TelteBex.WebApi
                 pairs.Add("token", token);
                 pairs.Add("r", DateTime.Now.Ticks.ToString());
                 pairs.Add("regionHash", re1.RegionHash);
-                pairs.Add("async ", "true");
+                pairs.Add("async", "true");
                 url = BaseHost.TrimEnd('/') + "/downLoad/index";
                 var stream = GetStream(url, pairs);
                 //获取文件名
@@ -397,7 +397,7 @@ namespace TelteBex.WebApi
                 pairs.Add("token", token);
                 pairs.Add("r", DateTime.Now.Ticks.ToString());
                 pairs.Add("regionHash", re1.RegionHash);
-                pairs.Add("async ", "true");
+                pairs.Add("async", "true");
                 url = BaseHost.TrimEnd('/') + "/downLoad/index";
                 var stream = GetStream(url, pairs);
                 //获取文件名
@@ -428,11 +428,11 @@ namespace TelteBex.WebApi
                 {
                     if (url.Contains("?"))
                     {
-                        url = url + "&" + pair.Key + "=" + pair.Value;
+                        url = url + "&" + pair.Key + "=" + Uri.EscapeDataString(pair.Value);
                     }
                     else
                     {
-                        url = url + "?" + pair.Key + "=" + pair.Value;
+                        url = url + "?" + pair.Key + "=" + Uri.EscapeDataString(pair.Value);
                     }
                 }
             }

@@ -18,7 +18,7 @@ namespace TelteBex.Data
 
         public async Task<AppStingsDto> GetAppStingsByKeyAsync(string key)
         {
-            var rows = await Db.SqlQueryAsync<AppStingsDto>("select config_key, config_json from docking_appsetting where config_key = @key",
+            var rows = await Db.SqlQueryAsync<AppStingsDto>("select config_key as ConfigKey, config_json as ConfigJson from docking_appsetting where config_key = @key",
                 new SugarParameter("@key", key));
             return rows.FirstOrDefault();
         }

@@ -233,7 +233,7 @@ namespace TelteBex.Core.Orgsync
                             //添加用户信息
                             bool isAddSucc = AddStorageUser(new StorageUserDto
                             {
-                                UserAccount = user.user_id.ToLower(),
+                                UserAccount = user.user_id?.ToLower(),
                                 UserEmail = user.email,
                                 UserCode = user.user_id ?? "",
                                 DepartmentCode = user.department_ids[0] ?? "",

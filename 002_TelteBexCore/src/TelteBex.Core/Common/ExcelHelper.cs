@@ -12,14 +12,15 @@ namespace TelteBex.Core.Common
     public class ExcelHelper
     {
        /// <param name="filename">name, xlsx|xls</param>
-        public static void SaveExcelFile<T>(string filename, string sheetname, string path, List<T> data) where T : class
+       /// <returns>保存的文件名（上传目录内，带格式扩展名）</returns>
+        public static string SaveExcelFile<T>(string filename, string sheetname, string path, List<T> data) where T : class
         {
             IWorkbook workbook = null;
 
             string mime = string.Empty;
             if (filename.IndexOf(',') > -1)
             {
-                mime = filename.Split(',')[1];
+                mime = filename.Split(',')[1].Trim();
             }
 
             if (string.IsNullOrEmpty(mime) || mime.Equals("xlsx"))
@@ -64,13 +65,15 @@ namespace TelteBex.Core.Common
                 }
             }
 
-            using (FileStream stream = new FileStream(path + "/" + filename, FileMode.Create, FileAccess.ReadWrite))
+            string name = Path.GetFileName(filename.Split(',')[0]) + (string.IsNullOrEmpty(mime) ? "" : "." + mime);
+            using (FileStream stream = new FileStream(path + "/" + name, FileMode.Create, FileAccess.ReadWrite))
             {
                 workbook.Write(stream);
                 stream.Close();
                 stream.Dispose();
                 workbook.Close();
             }
+            return name;
         }
     }
 }

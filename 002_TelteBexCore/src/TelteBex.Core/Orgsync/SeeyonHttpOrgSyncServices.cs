@@ -113,44 +113,49 @@ namespace TelteBex.Core.Orgsync
                                 {
                                     return;
                                 }
-                                AddStorageDepartment(new StorageDepartmentDto
-                                {
-                                    Code = subitem.id,
-                                    Name = subitem.fullName,
-                                    Sort = subitem.sortId,
-                                    ParentId = subitem.superior
-                                });
                                 if (!deptidList.Contains(subitem.id))
                                 {
-                                    deptidList.Add(subitem.id);
-                                }
-                                else
-                                {
-                                    continue;
-                                }
-                                var subaddress = BaseUrl + GetDeptAdress + subitem.id + "?token=" + _thirdToken + "&pageNo=1&pageSize=1000";
-                                var subresdata = await _dockingHttpClient.GetAsync(subaddress, null);
-                                var list = JsonConvert.DeserializeObject<List<CompanyInfo>>(subresdata?.ToString() ?? "");
-                                _logger.LogDebug($"GetDepartment 获取子级单位地址 下面的部门获取部门 " + secondAddress + "," + item.fullName + "," + secondcom.Count + "," + subaddress + ", 部门：" + list.Count);
-                                list.ForEach((threaditem) =>
-                                {
-                                    i++;
-                                    if (i > maxnum)
-                                    {
-                                        return;
-                                    }
                                     AddStorageDepartment(new StorageDepartmentDto
                                     {
-                                        Code = threaditem.id,
-                                        Name = threaditem.fullName,
-                                        Sort = threaditem.sortId,
-                                        ParentId = threaditem.superior
+                                        Code = subitem.id,
+                                        Name = subitem.fullName,
+                                        Sort = subitem.sortId,
+                                        ParentId = subitem.superior
                                     });
-                                    if (!deptidList.Contains(threaditem.id))
+                                    deptidList.Add(subitem.id);
+                                }
+                                else if (!commodel.Any(c => c.id == subitem.id))
+                                {
+                                    //已作为子级单位取过部门；顶级单位还没有取过
+                                    continue;
+                                }
+                                List<CompanyInfo> list = new List<CompanyInfo>();
+                                for (int pageNo = 1; pageNo == 1 || list.Count >= 1000; pageNo++)
+                                {
+                                    var subaddress = BaseUrl + GetDeptAdress + subitem.id + "?token=" + _thirdToken + "&pageNo=" + pageNo + "&pageSize=1000";
+                                    var subresdata = await _dockingHttpClient.GetAsync(subaddress, null);
+                                    list = JsonConvert.DeserializeObject<List<CompanyInfo>>(subresdata?.ToString() ?? "");
+                                    _logger.LogDebug($"GetDepartment 获取子级单位地址 下面的部门获取部门 " + secondAddress + "," + item.fullName + "," + secondcom.Count + "," + subaddress + ", 部门：" + list.Count);
+                                    list.ForEach((threaditem) =>
                                     {
-                                        deptidList.Add(threaditem.id);
-                                    }
-                                });
+                                        i++;
+                                        if (i > maxnum)
+                                        {
+                                            return;
+                                        }
+                                        AddStorageDepartment(new StorageDepartmentDto
+                                        {
+                                            Code = threaditem.id,
+                                            Name = threaditem.fullName,
+                                            Sort = threaditem.sortId,
+                                            ParentId = threaditem.superior
+                                        });
+                                        if (!deptidList.Contains(threaditem.id))
+                                        {
+                                            deptidList.Add(threaditem.id);
+                                        }
+                                    });
+                                }
                             }
                             catch (Exception ex)
                             {
@@ -191,46 +196,49 @@ namespace TelteBex.Core.Orgsync
                 _logger.LogDebug($"SeeyonHttpOrgSyncServices-致远 GetUser ...start {i}/{deptidList.Count}");
 
                 List<ThirdUserInfo> list = new List<ThirdUserInfo>();
-
-                var userAdress = BaseUrl + GetUserAdress + item + "?token=" + _thirdToken + "&pageNo=1&pageSize=1000";
-                try
+                for (int pageNo = 1; pageNo == 1 || list.Count >= 1000; pageNo++)
                 {
-                    _logger.LogDebug("userAdress:" + userAdress);
-                    var userresdata = await _dockingHttpClient.GetAsync(userAdress, null);
-                    list = JsonConvert.DeserializeObject<List<ThirdUserInfo>>(userresdata?.ToString() ?? "");
-                    _logger.LogDebug($"userAdress:{userAdress},userlist:{list.Count},前10用户:{string.Join(" ", list.Take(10).Select(q => q.loginName))}");
-                    foreach (var user in list)
+                    var userAdress = BaseUrl + GetUserAdress + item + "?token=" + _thirdToken + "&pageNo=" + pageNo + "&pageSize=1000";
+                    try
                     {
-                        if (!user.isValid)
+                        _logger.LogDebug("userAdress:" + userAdress);
+                        var userresdata = await _dockingHttpClient.GetAsync(userAdress, null);
+                        list = JsonConvert.DeserializeObject<List<ThirdUserInfo>>(userresdata?.ToString() ?? "");
+                        _logger.LogDebug($"userAdress:{userAdress},userlist:{list.Count},前10用户:{string.Join(" ", list.Take(10).Select(q => q.loginName))}");
+                        foreach (var user in list)
                         {
-                            _logger.LogDebug($"SeeyonHttpOrgSyncServices-致远 GetUser ...start {i}/{deptidList.Count},{user.loginName} 跳过");
-                            continue;
-                        }
-                        else
-                        {
-                            _logger.LogDebug($"userAdress:{userAdress}，{user.orgDepartmentId == item},x:{item},orgDepartmentId:{user.orgDepartmentId},loginName:{user.loginName}");
-                        }
-                        AddStorageUser(new StorageUserDto
-                        {
-                            UserAccount = user.loginName,
-                            UserEmail = "",
-                            UserCode = user.loginName,
-                            DepartmentCode = user.orgDepartmentId,
-                            UserFax = "",
-                            UserGender = 0,
-                            UserName = user.loginName,
-                            UserThirdPartId = user.loginName,
-                            UserMobile = "",
-                            UserRemark = "",
-                            UserStatus = UserStatus.Enable,
-                            UserTelephone = "",
-                        });
+                            if (!user.isValid)
+                            {
+                                _logger.LogDebug($"SeeyonHttpOrgSyncServices-致远 GetUser ...start {i}/{deptidList.Count},{user.loginName} 跳过");
+                                continue;
+                            }
+                            else
+                            {
+                                _logger.LogDebug($"userAdress:{userAdress}，{user.orgDepartmentId == item},x:{item},orgDepartmentId:{user.orgDepartmentId},loginName:{user.loginName}");
+                            }
+                            AddStorageUser(new StorageUserDto
+                            {
+                                UserAccount = user.loginName,
+                                UserEmail = "",
+                                UserCode = user.loginName,
+                                DepartmentCode = user.orgDepartmentId,
+                                UserFax = "",
+                                UserGender = 0,
+                                UserName = user.loginName,
+                                UserThirdPartId = user.loginName,
+                                UserMobile = "",
+                                UserRemark = "",
+                                UserStatus = UserStatus.Enable,
+                                UserTelephone = "",
+                            });
 
+                        }
                     }
-                }
-                catch (Exception ex)
-                {
-                    _logger.LogError(userAdress + " ee:" + ex.ToString());
+                    catch (Exception ex)
+                    {
+                        _logger.LogError(userAdress + " ee:" + ex.ToString());
+                        break;
+                    }
                 }
             }
         }

@@ -13,7 +13,7 @@ namespace TelteBex.Core.ThirdDto
         [JsonProperty("data")]
         public T Data { get; set; }
 
-        [JsonProperty("data")]
+        [JsonProperty("datas")]
         public List<T> datas { get; set; }
     }
 

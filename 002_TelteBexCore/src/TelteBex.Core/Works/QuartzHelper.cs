@@ -85,7 +85,7 @@ namespace TelteBex.Core.Works
                         }
                         else
                         {
-                            await scheduler.Shutdown();                 // 停止任务                                    
+                            await scheduler.PauseJob(trigger.JobKey);   // 停止该任务（START 恢复）
                         }
                         break;
                     case JobAction.RUNONLY:

@@ -370,7 +370,8 @@ namespace TelteBex.WebApi
             {
                 throw Oops.Oh(ErrorCodes.G30001);
             }
-            return JsonConvert.DeserializeObject<LoginIntegrationSetting>(record.ConfigJson);
+            //登录界面只需要认证方式，密钥不给匿名调用者
+            return new { JsonConvert.DeserializeObject<LoginIntegrationSetting>(record.ConfigJson).AuthType };
         }
 
         /// <summary>

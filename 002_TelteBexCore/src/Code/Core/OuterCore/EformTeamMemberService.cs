@@ -54,8 +54,8 @@ namespace TelteBex.Core
                 });
             }
 
-            await CreateTeamMebers(members);
-            return new SaveResult { Success = true };
+            var saved = await CreateTeamMebers(members);
+            return new SaveResult { Success = saved };
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace TelteBex.Core.Works
                     "消息：同步任务已启动，在任务执行前可以关闭服务、修改配置哦！".SyncMessageAppend("组织同步");
                 }
                  sched = _schedulerFactory.GetScheduler().Result;
-                if (trigger != null)
+                if (trigger != null && !string.IsNullOrWhiteSpace(orgConfig.OrgsyncCron))
                 {
                     CronTriggerImpl ct = trigger;
                     await sched.DeleteJob(jobDetail.Key);

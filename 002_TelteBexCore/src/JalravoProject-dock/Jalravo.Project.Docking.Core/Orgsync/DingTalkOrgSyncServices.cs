@@ -122,7 +122,7 @@ namespace TelteBex.Core.Orgsync
                 string authUrl = $"https://oapi.dingtalk.com/auth/scopes?access_token={dingTalkToken}";
                 var res = await _dockingHttpClient.GetAsync(authUrl);
                 DingtalkAuthScopeResult dingAuthScopeRes = JsonConvert.DeserializeObject<DingtalkAuthScopeResult>(res?.ToString() ?? "");
-                if (dingAuthScopeRes != null && dingAuthScopeRes.errcode != 0)
+                if (dingAuthScopeRes == null || dingAuthScopeRes.errcode != 0)
                 {
                     return;
                 }
@@ -170,7 +170,7 @@ namespace TelteBex.Core.Orgsync
                     dataParam.Add("dept_id", deptIdItem);
                     var result = await _dockingHttpClient.PostAsync(uri, new StringContent(JsonConvert.SerializeObject(dataParam), Encoding.UTF8, "application/json"));
                     DingTalkDeptInfo dingDepInfo = JsonConvert.DeserializeObject<DingTalkDeptInfo>(result?.ToString() ?? "");
-                    if (dingDepInfo.errcode == 0 && dingDepInfo != null)
+                    if (dingDepInfo != null && dingDepInfo.errcode == 0)
                     {
                         var deptInfo = dingDepInfo.result;
                         string DeptId = $"{deptInfo.dept_id}";
@@ -220,7 +220,7 @@ namespace TelteBex.Core.Orgsync
                 Dictionary<string, Object> dictionaryContent = new Dictionary<string, object>();
                 dictionaryContent.Add("dept_id", deptId);
                 string userListUri = $"https://oapi.dingtalk.com/topapi/user/listid?access_token={dingTalkToken}";
-                List<string> userIdLists = JsonConvert.DeserializeObject<userIdModel>((await _dockingHttpClient.PostAsync(userListUri, new StringContent(JsonConvert.SerializeObject(dictionaryContent), Encoding.UTF8, "application/json")))?.ToString())?.result.userid_list;
+                List<string> userIdLists = JsonConvert.DeserializeObject<userIdModel>((await _dockingHttpClient.PostAsync(userListUri, new StringContent(JsonConvert.SerializeObject(dictionaryContent), Encoding.UTF8, "application/json")))?.ToString() ?? "")?.result?.userid_list ?? new List<string>();
                 foreach (var item in userIdLists)
                 {
                     await GetUserDetailInfoByUserId(item);
@@ -255,8 +255,8 @@ namespace TelteBex.Core.Orgsync
                 dictionaryContent.Add("userid", userId);
                 dictionaryContent.Add("language", "zh_CN");
                 var result = await _dockingHttpClient.PostAsync(requestUrl, new StringContent(JsonConvert.SerializeObject(dictionaryContent), Encoding.UTF8, "application/json"));
-                dingUserDetailModel userDetailInfo = JsonConvert.DeserializeObject<dingUserDetailModel>(result.ToString());
-                if (userDetailInfo.errcode == 0 && userDetailInfo != null)
+                dingUserDetailModel userDetailInfo = JsonConvert.DeserializeObject<dingUserDetailModel>(result?.ToString() ?? "");
+                if (userDetailInfo != null && userDetailInfo.errcode == 0)
                 {
                     userDetail userDetail = userDetailInfo.result;
                     bool isMainDept = false;

@@ -219,7 +219,7 @@ namespace TelteBex.Core.Orgsync.EcmService
 
                        orgResult.Result = result.result;
                        orgResult.Message = result.message;
-                       orgResult.Success = true;
+                       orgResult.Success = result.result == 0 ? true : false;
                        orgResult.IdentityId = oldDept.IdentityId;
 
                    }
@@ -353,7 +353,7 @@ namespace TelteBex.Core.Orgsync.EcmService
                   orgResult.Success = result.result == 0 ? true : false;
                   if (orgResult.Success)
                   {
-                      var objReslu = JsonConvert.DeserializeObject<Dictionary<string, object>>(result.data?.ToString() ?? "");
+                      var objReslu = JsonConvert.DeserializeObject<Dictionary<string, object>>(result.data?.ToString() ?? "") ?? new Dictionary<string, object>();
                       if (this._orgSyncSetting.EcmVersions < 5150)
                       {
                           //低版本兼容处理
@@ -521,7 +521,7 @@ namespace TelteBex.Core.Orgsync.EcmService
         /// <returns></returns>
         public async Task<bool> CreateUsersAsync(List<EcmUserDto> ecmUsers)
         {
-            await Policy.Handle<Exception>()
+            bool created = await Policy.Handle<Exception>()
                      .Or<SqlSugar.SqlSugarException>()
                      .RetryAsync(3).ExecuteAsync(async () =>
                      {
@@ -529,7 +529,7 @@ namespace TelteBex.Core.Orgsync.EcmService
 
 
                      });
-            return false;
+            return created;
         }
 
         /// <summary>

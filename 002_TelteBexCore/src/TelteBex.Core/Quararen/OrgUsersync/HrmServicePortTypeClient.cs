@@ -1594,6 +1594,10 @@ namespace FanWeiApiService
                 base(HrmServicePortTypeClient.GetBindingForEndpoint(endpointConfiguration), new System.ServiceModel.EndpointAddress(remoteAddress))
         {
             this.Endpoint.Name = endpointConfiguration.ToString();
+            if (this.Endpoint.Address.Uri.Scheme == System.Uri.UriSchemeHttps)
+            {
+                ((System.ServiceModel.BasicHttpBinding)this.Endpoint.Binding).Security.Mode = System.ServiceModel.BasicHttpSecurityMode.Transport;
+            }
         }
 
         public HrmServicePortTypeClient(EndpointConfiguration endpointConfiguration, System.ServiceModel.EndpointAddress remoteAddress) :

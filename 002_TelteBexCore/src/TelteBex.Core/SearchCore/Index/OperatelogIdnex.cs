@@ -15,7 +15,7 @@ namespace TelteBex.Core.SearchCore.Index
         [Text(Name = "operatorName")]
         public string OperatorName { get; set; }
 
-        [LongRange(Name = "operationType")]
+        [Number(NumberType.Long, Name = "operationType")]
         public long OperationType { get; set; }
 
         [Text(Name = "operatorId")]

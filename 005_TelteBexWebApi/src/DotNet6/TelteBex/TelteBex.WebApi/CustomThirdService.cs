@@ -179,7 +179,7 @@ namespace TelteBex.WebApi
                     header2.Add("token", token);
                     var group_url = BaseHost.TrimEnd('/') + $"/api/services/OrgUserGroup/GetUserListOfGroupByGroupId";
                     var userlistresult = await _dockingHttpClient.GetEntityAsync<TeamCustomeResultDto<List<TeamUserInfoDto>>>(group_url, header2);
-                    if (userlistresult.result == 0 && userlistresult.data.Count > 0)
+                    if (userlistresult.result == 0 && userlistresult.data?.Count > 0)
                     {
                         var depauserheader = new Dictionary<string, string>();
                         depauserheader.Add("token", token);
@@ -187,7 +187,7 @@ namespace TelteBex.WebApi
                         depauserheader.Add("recursive", "true");
                         var depauserurl = BaseHost.TrimEnd('/') + $"/api/services/OrgDepartment/GetUserListByDepartmentId";
                         var depuserinfoResult = await _dockingHttpClient.GetEntityAsync<TeamCustomeResultDto<List<TeamUserInfoDto>>>(depauserurl, depauserheader);
-                        if (depuserinfoResult.result == 0 && depuserinfoResult.data.Count > 0)
+                        if (depuserinfoResult.result == 0 && depuserinfoResult.data?.Count > 0)
                         {
                             var wuseraccountlist = userlistresult.data.Select(s => { return s.account; }).ToList();
                             return depuserinfoResult.data.Where(u => wuseraccountlist.Contains(u.account)).ToList();
@@ -296,7 +296,7 @@ namespace TelteBex.WebApi
                     if (tenantInfoResult.result == 0 && tenantInfoResult.data != null)
                     {
                         var resultdeptid = await this.GetDeptIdLevelByDeptId(comparedept.userDeptId, tenantInfoResult.data.id, comparedept.token);
-                        return new { isauth = true, isdeptauth = fileMataDeptId == resultdeptid, metadeptid = fileMataDeptId, metadeptname = fileMataDeptName };
+                        return new { isauth = true, isdeptauth = !string.IsNullOrEmpty(fileMataDeptId) && fileMataDeptId == resultdeptid, metadeptid = fileMataDeptId, metadeptname = fileMataDeptName };
                     }
                     return new { isauth = false, msg = "人员部门获取失败" };
                 }

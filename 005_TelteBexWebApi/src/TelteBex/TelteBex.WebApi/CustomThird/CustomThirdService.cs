@@ -34,7 +34,7 @@ namespace TelteBex.WebApi
         {
             if (request == null || request.Users == null && request.Depts == null)
             {
-                return Oops.Oh(ErrorCodes.x90001);
+                throw Oops.Oh(ErrorCodes.x90001);
             }
             if (request.Users != null && request.Users.Count > 0)
             {

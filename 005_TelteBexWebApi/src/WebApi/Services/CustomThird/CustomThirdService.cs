@@ -474,11 +474,19 @@ namespace TelteBex.WebApi
                 {
                     position = await _positionService.GetPositionByDeptIdAsync(deptId);
                 }
+                if (position == null)
+                {
+                    throw Oops.Oh(ErrorCodes.D5002, dto.position?.positionCode);
+                }
                 orgPositionV2Dtos = new List<OrgPositionV2Dto>();
                 orgPositionV2Dtos.Add(new OrgPositionV2Dto() { IsMain = true, PositionId = position.ID });
             }
             //根据密纫编码获取密纫
             var ecmSecret = await GetUserSecretLevelByThirdCode(dto.secretCode);
+            if (depart == null && position == null)
+            {
+                throw Oops.Oh(ErrorCodes.D5001);
+            }
 
             if (dto.departments != null && dto.departments.Count > 1)
             {
@@ -568,6 +576,10 @@ namespace TelteBex.WebApi
                 {
                     position = await _positionService.GetPositionByDeptIdAsync(deptId);
                 }
+                if (position == null)
+                {
+                    throw Oops.Oh(ErrorCodes.D5002, data.position?.positionCode);
+                }
                 orgPositionV2Dtos = new List<OrgPositionV2Dto>();
                 orgPositionV2Dtos.Add(new OrgPositionV2Dto() { IsMain = true, PositionId = position.ID });
                 postionticket = position.PositionTicket;
@@ -586,6 +598,10 @@ namespace TelteBex.WebApi
             }
             //根据密纫编码获取密纫
             var ecmSecret = await GetUserSecretLevelByThirdCode(data.secretCode);
+            if (depart == null && position == null)
+            {
+                throw Oops.Oh(ErrorCodes.D5001);
+            }
 
             EcmUserDto ecmUser = new EcmUserDto
             {
@@ -791,7 +807,7 @@ namespace TelteBex.WebApi
                 var baseUrl = GetBaseHost();
                 if (string.IsNullOrEmpty(baseUrl))
                     throw new ArgumentNullException("url");
-                var url = baseUrl.Replace("http://", "").TrimEnd('/');
+                var url = new Uri(baseUrl).Authority;
                 return url;
             }
             catch (Exception ex)

@@ -139,7 +139,7 @@ namespace TelteBex.WebApi.Services.EcmDepartment
                         }
                         else
                         {
-                            if (ecmDepartmentDto?.Code != deptCode)
+                            if (ecmPositionDto != null || ecmDepartmentDto?.Code != deptCode)
                             {
                                 orgPositionV2Dtos.Add(new OrgPositionV2Dto { IsMain = false, PositionId = dept.MasterPositionId });
                             }
@@ -300,7 +300,7 @@ namespace TelteBex.WebApi.Services.EcmDepartment
                         }
                         else
                         {
-                            if (ecmDepartmentDto?.Code != deptCode)
+                            if (ecmPositionDto != null || ecmDepartmentDto?.Code != deptCode)
                             {
                                 orgPositionV2Dtos.Add(new OrgPositionV2Dto { IsMain = false, PositionId = dept.MasterPositionId });
                             }

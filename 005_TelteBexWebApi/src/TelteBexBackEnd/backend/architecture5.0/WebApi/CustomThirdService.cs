@@ -61,9 +61,9 @@ namespace TelteBex.WebApi
                         result.version= item.fileCurVerNumStr;
                         result.size= item.fileCurSize;
                         result.create_time =  item.fileCreateTime;
-                        result.creator = await GetUserInfoByIdentityId(docRest.data.creatorId);
+                        result.creator = await GetUserInfoByIdentityId(docRest.data?.creatorId ?? 0);
                         result.modify_time = item.modifyDateTime;
-                        result.modifier= await GetUserInfoByIdentityId(docRest.data.currentOperatorId);
+                        result.modifier= await GetUserInfoByIdentityId(docRest.data?.currentOperatorId ?? 0);
                         break;
                     }
                 }
@@ -186,6 +186,11 @@ namespace TelteBex.WebApi
             postdata.Add("pageSize", pageSize.ToString());
             postdata.Add("token", token);
             var resutlt = await _dockingHttpClient.PostEntityToFormAsync<FileVersionReturnDto>(url, postdata);
+            if (resutlt.fileVersion == null || resutlt.fileVersion.Count == 0)
+            {
+                //该页没有版本或请求失败
+                return reslit;
+            }
 
             //获取当前文件的详细信息
             var file = await GetFileInfoByFileId(fileId, token);
@@ -202,7 +207,7 @@ namespace TelteBex.WebApi
                     name=item.name ,
                     version= verResult.result==0? verResult.data.fileCurVerNumStr:"",
                     size=item.fileSize ,
-                    create_time = file.fileCreateTime,
+                    create_time = file?.fileCreateTime,
                     creator =createuser,
                     modifier =await GetUserInfoById(item.createOperatorId.ToString(), token),
                     modify_time =await ConvertDateByStringTimeStamp(item.createTime)
@@ -300,7 +305,7 @@ namespace TelteBex.WebApi
         /// <summary>
         /// 缓存用户的头像信息
         /// </summary>
-        private static List<Dictionary<string, ThirdUserInfoDto>> userAvatarList = new List<Dictionary<string, ThirdUserInfoDto>>();
+        private static System.Collections.Concurrent.ConcurrentBag<Dictionary<string, ThirdUserInfoDto>> userAvatarList = new System.Collections.Concurrent.ConcurrentBag<Dictionary<string, ThirdUserInfoDto>>();
 
         /// <summary>
         /// 获取文件版本信息列表

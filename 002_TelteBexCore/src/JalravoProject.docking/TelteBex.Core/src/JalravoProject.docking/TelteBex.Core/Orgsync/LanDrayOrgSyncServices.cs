@@ -93,9 +93,9 @@ namespace TelteBex.Core.Orgsync
         {
              _logger = App.GetService<ILogger<LanDrayOrgSyncServices>>();
 
-            BaseUrl = _orgSyncSetting.BaseUrl.TrimEnd('/') + "/sys/webservice/myProjectOmsOutService?wsdl";
-            if (string.IsNullOrEmpty(BaseUrl))
+            if (string.IsNullOrEmpty(_orgSyncSetting.BaseUrl))
                 throw new Exception("蓝凌oa 同步参数没有配 DingTeamUrl");
+            BaseUrl = _orgSyncSetting.BaseUrl.TrimEnd('/') + "/sys/webservice/myProjectOmsOutService?wsdl";
 
             _logger.LogInformation($@"DingTeamHttpOrgSyncServices-蓝凌oa -初始化 start。。。。 {BaseUrl} ,ManagedThreadId:{Thread.CurrentThread.ManagedThreadId}");
 
@@ -174,7 +174,7 @@ namespace TelteBex.Core.Orgsync
                     UserThirdPartId = user_data.loginName,
                     UserMobile = user_data.mobileNo,
                     UserRemark = "",
-                    UserStatus = UserStatus.Enable,
+                    UserStatus = user_data.isAvailable ? UserStatus.Enable : UserStatus.Resign,
                     UserTelephone = user_data.workPhone,
                 });
 
