@@ -24,7 +24,7 @@ namespace TelteBex.Controller
         /// </summary>
         /// <param name="source"></param>
         /// <returns></returns>
-        public string String2UnicodeAsync(string source)
+        public string String2Unicode(string source)
         {
             byte[] bytes = Encoding.Unicode.GetBytes(source);
             StringBuilder stringBuilder = new StringBuilder();
@@ -60,13 +60,13 @@ namespace TelteBex.Controller
         /// <param name="instantMessaging"></param>
         /// <param name="_authenticationService"></param>
         /// <returns></returns>
-        internal async Task<(object,bool)> IsEcmLoinAsync(InstantMessagingAuthSetting instantMessaging, AuthenticationService _authenticationService)
+        internal async Task<(object,bool)> IsEcmLoginAsync(InstantMessagingAuthSetting instantMessaging, AuthenticationService _authenticationService)
         {
             string token;
             bool boolToken = Request.Cookies.TryGetValue("token", out token);
             if (boolToken)
             {
-                string returnUrl = (string)Request.Query["returnUrl"];
+                string returnUrl = Request.Query["returnUrl"];
                 string ecmUrl = "";
                 System.Uri uriEcm = new System.Uri(instantMessaging.EcmUrl);
                 if (System.Environment.GetEnvironmentVariable("DOCKINGISNGINX") == "false")

@@ -35,14 +35,14 @@ namespace TelteBex.Controller
         {
             try
             {
-                var ouerSetting = await _appSettinsService.GetAppStingsByKeyAsync(OptionType.CASLOGINSETTINGKEY);
-                if (ouerSetting == null)
+                var casSetting = await _appSettinsService.GetAppStingsByKeyAsync(OptionType.CASLOGINSETTINGKEY);
+                if (casSetting == null)
                 {
 
                     return Error("未配置CAS集成认证");
                 }
 
-                var integrationStting = JsonConvert.DeserializeObject<IntegrationStting>(ouerSetting.ConfigJson);
+                var integrationStting = JsonConvert.DeserializeObject<IntegrationStting>(casSetting.ConfigJson);
 
 
                 var claims = HttpContext.User;
