@@ -15,7 +15,7 @@ using Xunit;
 namespace TelteBex.Tests
 {
     /// <summary>
-    /// The 003 search library and the org operation log, against the Elasticsearch stand-in.
+    /// The TelteBex.Elasticsearch search library and the org operation log, against the Elasticsearch stand-in.
     /// </summary>
     [Collection("docking")]
     public class ElasticsearchTests : IAsyncLifetime
