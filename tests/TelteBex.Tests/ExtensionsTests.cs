@@ -8,7 +8,7 @@ using Xunit;
 namespace TelteBex.Tests
 {
     /// <summary>
-    /// 004 TelteBex.Extensions through its public calls
+    /// TelteBex.Extensions through its public calls
     /// </summary>
     public class ExtensionsTests
     {
