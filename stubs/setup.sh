@@ -52,7 +52,7 @@ if [ ! -f "$certs/server.crt" ]; then
     update-ca-certificates >/dev/null 2>&1
 fi
 
-for script in 008_TelteBexData/src/TelteBex.Data/Scripts/docking.sql stubs/StandIns/sql/*.sql; do
+for script in TelteBex.Data/Scripts/docking.sql stubs/StandIns/sql/*.sql; do
     mysql -uroot edoc2v5 < "$script"
 done
 # the Fanwei HR database of its own
