@@ -551,7 +551,7 @@ namespace TelteBex.Core.Orgsync
                     UserCode = item.UserCode,
                     UserDeptcode = item.DepartmentCode,
                     UserEmail = item.UserEmail,
-                    UserGender = ((int)item.UserGender).ToString() ?? "",
+                    UserGender = item.UserGender.ToString() ?? "",
                     UserGroups = userGroupIds,
                     UserMobile = item.UserMobile,
                     UserName = item.UserName,

@@ -14,9 +14,9 @@ namespace TelteBex.Core.CustomThird
     /// 定制对接
     /// 获取组织机构
     /// </summary>
-    public class VelbeLio
+    public class UumsOrgClient
     {
-        private ILogger<VelbeLio> _logging;
+        private ILogger<UumsOrgClient> _logging;
         private readonly string BaseUrl = "http://203.0.113.10:8020";
         private readonly string AppCode = "";
         private readonly string GetTokenUrl = "/blue/oauth/token";
@@ -30,9 +30,9 @@ namespace TelteBex.Core.CustomThird
         private List<ThirdUserRecordDto> userlist = new List<ThirdUserRecordDto>();
         private List<ThirdUserPosition> userpositionslist = new List<ThirdUserPosition>();
 
-        public VelbeLio() { }
+        public UumsOrgClient() { }
 
-        public VelbeLio(string domain, string appCode)
+        public UumsOrgClient(string domain, string appCode)
         {
             this.BaseUrl = domain;
             this.AppCode = appCode;
@@ -100,7 +100,7 @@ namespace TelteBex.Core.CustomThird
         {
             try
             {
-                _logging = App.GetService<ILogger<VelbeLio>>();
+                _logging = App.GetService<ILogger<UumsOrgClient>>();
                 Dictionary<string, string> _parameters = new Dictionary<string, string>();
                 _parameters.Add("appCode", this.AppCode);
                 var _result = await _dockingHttpClient.GetEntityAsync<CustomResultDto<List<ThirdUserRecordDto>>>(BaseUrl.TrimEnd('/') + UserUrl, null, _parameters);

@@ -55,8 +55,6 @@ namespace TelteBex.Core.Orgsync
             var url = _orgSyncSetting.BaseUrl.TrimEnd('/');
 
             HrmServicePortTypeClient = new HrmServicePortTypeClient(HrmServicePortTypeClient.EndpointConfiguration.HrmServiceHttpPort, url + "/services/HrmService");
-            var requestData = string.Empty;
-
             var deptUrl = $"/api/hrm/resful/getHrmdepartmentWithPage";
             var pageSize = 1000;
             var pageNum = 0;

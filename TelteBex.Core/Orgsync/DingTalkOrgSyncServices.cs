@@ -46,9 +46,9 @@ namespace TelteBex.Core.Orgsync
         /// <returns></returns>
         private async Task<string> GetDingToken()
         {
-            string gwServerUrl = _orgSyncSetting.Appid;
+            string appKey = _orgSyncSetting.Appid;
             string appSecret = _orgSyncSetting.AppSecret;
-            string cacheKey = $"DINGTALKACCESSTOKEN_{gwServerUrl}";
+            string cacheKey = $"DINGTALKACCESSTOKEN_{appKey}";
             try
             {
                 if (_memoryCache.TryGetValue(cacheKey, out string token))
@@ -57,7 +57,7 @@ namespace TelteBex.Core.Orgsync
                 }
                 else
                 {
-                    string requestUrl = $"https://oapi.dingtalk.com/gettoken?appkey={gwServerUrl}&appsecret={appSecret}";
+                    string requestUrl = $"https://oapi.dingtalk.com/gettoken?appkey={appKey}&appsecret={appSecret}";
                     dingTokenRes result = JsonConvert.DeserializeObject<dingTokenRes>((await _dockingHttpClient.GetAsync(requestUrl)).ToString() ?? "");
                     if (result != null && result.errcode == 0)
                     {
@@ -87,7 +87,6 @@ namespace TelteBex.Core.Orgsync
         {
             string authUrl = $"https://oapi.dingtalk.com/topapi/v2/department/listsubid?access_token={dingTalkToken}";
             Dictionary<string, Object> dictionaryContent = new Dictionary<string, object>();
-            dictionaryContent = new Dictionary<string, object>();
             dictionaryContent.Add("dept_id", deptId);
             DingTalkChildrenDeptIdResult result = JsonConvert.DeserializeObject<DingTalkChildrenDeptIdResult>((await _dockingHttpClient.PostAsync(authUrl, new StringContent(JsonConvert.SerializeObject(dictionaryContent), Encoding.UTF8, "application/json")))?.ToString());
             if (result.errcode == 0)
@@ -251,7 +250,6 @@ namespace TelteBex.Core.Orgsync
                 EcmPositionDto topPositionInfo = await _positionService.GetPositionByIdAsync(topDepartmentInfo.MasterPositionId);
                 Dictionary<string, Object> dictionaryContent = new Dictionary<string, object>();
                 string requestUrl = $"https://oapi.dingtalk.com/topapi/v2/user/get?access_token={dingTalkToken}";
-                dictionaryContent = new Dictionary<string, object>();
                 dictionaryContent.Add("userid", userId);
                 dictionaryContent.Add("language", "zh_CN");
                 var result = await _dockingHttpClient.PostAsync(requestUrl, new StringContent(JsonConvert.SerializeObject(dictionaryContent), Encoding.UTF8, "application/json"));

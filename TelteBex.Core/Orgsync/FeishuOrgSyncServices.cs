@@ -27,7 +27,7 @@ namespace TelteBex.Core.Orgsync
     /// </summary>
     public class FeishuOrgSyncServices : BaseOrgSyncService, IOrgSyncServices, ITransient
     {
-        static string FaceToken = "";
+        static string FeishuToken = "";
         static Microsoft.Extensions.Caching.Memory.IMemoryCache _memoryCache = App.GetService<IMemoryCache>();
         public FeishuOrgSyncServices(
             ThirdDatabaseProvider thirdDatabaseProvider,
@@ -51,10 +51,8 @@ namespace TelteBex.Core.Orgsync
         /// 获取飞书token
         /// </summary>
         /// <returns></returns>
-        private async Task<string> GetFacebookToken()
+        private async Task<string> GetFeishuToken()
         {
-            var requestData = string.Empty;
-
             var appId = _orgSyncSetting.Appid;
             var appSecret = _orgSyncSetting.AppSecret;
 
@@ -119,8 +117,8 @@ namespace TelteBex.Core.Orgsync
                 while (true)
                 {
                     //获取token
-                    FaceToken = await GetFacebookToken();
-                    if (string.IsNullOrWhiteSpace(FaceToken))
+                    FeishuToken = await GetFeishuToken();
+                    if (string.IsNullOrWhiteSpace(FeishuToken))
                     {
                         throw new Exception($"飞书平台获取身份Token出错,请检查凭证信息||{DateTime.Now}");
                     }
@@ -129,7 +127,7 @@ namespace TelteBex.Core.Orgsync
                         SyncName = _orgSyncSetting.ServiceName ?? "",
                         Message = $"飞书组织同步默认不同步根部门下的用户,有需要请调整代码",
                     });
-                    var token = $"Bearer {FaceToken}";
+                    var token = $"Bearer {FeishuToken}";
                     var topDeptCode = "0";
 
                     var deptListUrl = $"https://open.feishu.cn/open-apis/contact/v3/departments?page_size={pagesize}&fetch_child=true&department_id_type=department_id&parent_department_id={topDeptCode}";
@@ -205,14 +203,14 @@ namespace TelteBex.Core.Orgsync
                 while (true)
                 {
                     //获取token
-                    FaceToken = await GetFacebookToken();
-                    if (string.IsNullOrWhiteSpace(FaceToken))
+                    FeishuToken = await GetFeishuToken();
+                    if (string.IsNullOrWhiteSpace(FeishuToken))
                     {
                         throw new Exception($"飞书平台获取身份Token出错,请检查凭证信息||{DateTime.Now}");
                     }
                     //获取用户
                     var pagesize = 1;
-                    var token = $"Bearer {FaceToken}";
+                    var token = $"Bearer {FeishuToken}";
                     Dictionary<string, string?> apiHeaders = new Dictionary<string, string?>();
                     apiHeaders.Add("Authorization", token);
                     var userUrl = $"https://open.feishu.cn/open-apis/contact/v3/users?page_size={pagesize}&department_id_type=department_id&department_id={deptId}";

@@ -30,7 +30,7 @@ namespace TelteBex.Core.Orgsync
 
         RequestTokenDto request = new RequestTokenDto();
         private SecuritylevelService _securitylevelService;
-        private VelbeLio systemInstitute;
+        private UumsOrgClient uumsOrgClient;
         public HttpOrgSyncServices(
             ThirdDatabaseProvider thirdDatabaseProvider,
             DepartmentService departmentService, 
@@ -89,16 +89,16 @@ namespace TelteBex.Core.Orgsync
                 }
                 if (!string.IsNullOrEmpty(interfacedomain))
                 {
-                     systemInstitute = new VelbeLio(interfacedomain, clientid);
+                     uumsOrgClient = new UumsOrgClient(interfacedomain, clientid);
                 }
                 else
                 {
-                    systemInstitute = new VelbeLio();
+                    uumsOrgClient = new UumsOrgClient();
                 }
             }
             else
             {
-                systemInstitute = new VelbeLio();
+                uumsOrgClient = new UumsOrgClient();
             }
             _securitylevelService = securitylevelService;
 
@@ -106,7 +106,7 @@ namespace TelteBex.Core.Orgsync
 
         public override async Task OrgSyncInit()
         {
-            clientToken = (string)await systemInstitute.OrgSyncInit(_dockingHttpClient, request);
+            clientToken = (string)await uumsOrgClient.OrgSyncInit(_dockingHttpClient, request);
 
         }
 
@@ -114,7 +114,7 @@ namespace TelteBex.Core.Orgsync
 
         public override async Task GetDepartment()
         {
-            List<ThirdDepartmentDto> thirdDepartmentDtos = await systemInstitute.GetDepartment(_dockingHttpClient, clientToken);
+            List<ThirdDepartmentDto> thirdDepartmentDtos = await uumsOrgClient.GetDepartment(_dockingHttpClient, clientToken);
             foreach (var dept in thirdDepartmentDtos)
             {
                 AddStorageDepartment(new StorageDepartmentDto
@@ -130,7 +130,7 @@ namespace TelteBex.Core.Orgsync
 
         public override async Task GetPosition()
         {
-            List<ThirdPositionDetailDto> thirdPositionDetailDtos = await systemInstitute.GetPosition(_dockingHttpClient, clientToken);
+            List<ThirdPositionDetailDto> thirdPositionDetailDtos = await uumsOrgClient.GetPosition(_dockingHttpClient, clientToken);
             foreach (var posi in thirdPositionDetailDtos)
             {
                 AddStoragePosition(new StoragePositionDto
@@ -146,7 +146,7 @@ namespace TelteBex.Core.Orgsync
 
         public override async Task GetUser()
         {
-            List<ThirdUserRecordDto> thirdUserRecordDtos=await systemInstitute.GetUser(_dockingHttpClient, clientToken);
+            List<ThirdUserRecordDto> thirdUserRecordDtos=await uumsOrgClient.GetUser(_dockingHttpClient, clientToken);
             foreach (var user in thirdUserRecordDtos.ToList())
             {
                 AddStorageUser(new StorageUserDto
@@ -183,7 +183,7 @@ namespace TelteBex.Core.Orgsync
 
         public override async Task GetUserPosition()
         {
-            List<ThirdUserPosition> thirdUserPositions=await systemInstitute.GetUserPosition();
+            List<ThirdUserPosition> thirdUserPositions=await uumsOrgClient.GetUserPosition();
             foreach (var item in thirdUserPositions)
             {
                 AddStorageUserPosition(new StorageUserPositionDto()
