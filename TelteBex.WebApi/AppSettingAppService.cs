@@ -277,8 +277,7 @@ namespace TelteBex.WebApi
         [HttpPost("/docking/api/setorgsyncsetting")]
         public async Task<object> SetOrgsyncSettingAsync([FromForm] string key, [FromForm] string data)
         {
-            OrgSyncSetting orgSyncSetting = new OrgSyncSetting();
-            orgSyncSetting = JsonConvert.DeserializeObject<OrgSyncSetting>(data);
+            OrgSyncSetting orgSyncSetting = JsonConvert.DeserializeObject<OrgSyncSetting>(data);
 
             //验证此账号是否存在
             EcmUserDto ecmUser = await _userService.GetEcmUserInfoByAccountAsync(orgSyncSetting.OperatorAccount);

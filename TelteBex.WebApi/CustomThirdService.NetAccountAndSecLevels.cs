@@ -138,8 +138,6 @@ namespace TelteBex.WebApi
             ThridFileRightDataDto resultDatal = new ThridFileRightDataDto();
             resultDatal.fileVerPermission = fileVerList.fileVerPermission;
             resultDatal.totalCount = fileVerList.totalCount;
-            
-            Dictionary<string, string> headDic = new Dictionary<string, string>();
 
             foreach (FileRightDto item in fileVerList.fileVerList)
             {

@@ -217,7 +217,7 @@ namespace TelteBex.WebApi
                 Dictionary<string, string> header = new Dictionary<string, string>();
                 header.Add("token", share.token);
                 header.Add("docId", share.docId);
-                header.Add("shareType", ((int)share.shareType).ToString());
+                header.Add("shareType", share.shareType.ToString());
                 var baseurl = BaseHost.TrimEnd('/') + $"/api/services/DocShare/Create";
                 var orgUserGetListByDepartmentIdResult = await _dockingHttpClient.PostEntityAsync<TeamCustomeResultDto<List<TeamUserInfoDto>>>(baseurl, header);
                 return orgUserGetListByDepartmentIdResult;
@@ -315,10 +315,10 @@ namespace TelteBex.WebApi
         /// 操作用户部门找到和文档类的爷级部门一致的文档库id
         /// </summary>
         /// <param name="deptid"></param>
-        /// <param name="Jalravoid"></param>
+        /// <param name="topDeptId"></param>
         /// <returns></returns>
         /// <exception cref="Exception"></exception>
-        private async Task<string> GetDeptIdLevelByDeptId(string deptid, string jalravoid, string token)
+        private async Task<string> GetDeptIdLevelByDeptId(string deptid, string topDeptId, string token)
         {
             string resultId = string.Empty;
             try
@@ -330,11 +330,11 @@ namespace TelteBex.WebApi
                     header.Add("deptId", deptid);
                     var baseurl = BaseHost.TrimEnd('/') + $"/api/services/OrgV2Department/GetDepartmentInfoById";
                     var result = await _dockingHttpClient.GetEntityAsync<TeamCustomeResultDto<DepartmentInfoDto>>(baseurl, header);
-                    if (result.result == 0 && result.data != null && result.data.parentId != jalravoid)
+                    if (result.result == 0 && result.data != null && result.data.parentId != topDeptId)
                     {
-                        resultId = await GetDeptIdLevelByDeptId(result.data.parentId, jalravoid, token);
+                        resultId = await GetDeptIdLevelByDeptId(result.data.parentId, topDeptId, token);
                     }
-                    if (result?.data?.parentId == jalravoid)
+                    if (result?.data?.parentId == topDeptId)
                     {
                         return result.data.id;
                     }
