@@ -198,7 +198,7 @@ namespace TelteBex.WebApi
                 var perm = await _dockingHttpClient.GetEntityAsync<ReturnValueResult<int>>(url, pairs);
                 if (perm.result == 0)
                 {
-                    if ((perm.data & 0x05) == 0x05 || (perm.data & 0x04) == 0x04)
+                    if ((perm.data & PERM_DOWNLOAD_INDEX) == PERM_DOWNLOAD_INDEX || (perm.data & PERM_PRINT_INDEX) == PERM_PRINT_INDEX)
                     {
                         user.permission = "write";
                         file.user_acl.rename = 1;
@@ -206,7 +206,7 @@ namespace TelteBex.WebApi
                         file.user_acl.copy = 1;
                         file.user_acl.export = 1;
                     }
-                    if ((perm.data & 0x08) == 0x08 || (perm.data & PERM_ADMIN_INDEX) == PERM_ADMIN_INDEX)//修改或授权
+                    if ((perm.data & PERM_MODIFY_INDEX) == PERM_MODIFY_INDEX || (perm.data & PERM_ADMIN_INDEX) == PERM_ADMIN_INDEX)//修改或授权
                     {
                         user.permission = "write";
                         file.user_acl.rename = 1;

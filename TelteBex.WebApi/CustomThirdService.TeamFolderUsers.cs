@@ -78,7 +78,7 @@ namespace TelteBex.WebApi
 
                     //获取对应的用户信息
                     url = $"{BaseHost.TrimEnd('/')}/api/services/OrgUser/GetUserInfoListByUserIdList";
-                    HttpContent content = new StringContent(JsonConvert.SerializeObject(new { token = (object)token, userIdList = useridlist }), Encoding.UTF8, "application/json");
+                    HttpContent content = new StringContent(JsonConvert.SerializeObject(new { token, userIdList = useridlist }), Encoding.UTF8, "application/json");
                     var teamuserresult = await _dockingHttpClient.PostEntityAsync<TeamCustomeResultDto<List<TeamUserInfoDto>>>(url, content);
                     if (teamuserresult.result==0 && teamuserresult.data.Count>0)
                     {
