@@ -191,7 +191,7 @@ namespace TelteBex.Core.Orgsync
                     IsMain = true,//上级领导的是否主岗
                     OrgCode = item.UpPositionid,
                     UserCode = item.UpUserid?.ToLower(),
-                }); ;
+                });
             }
         }
     }

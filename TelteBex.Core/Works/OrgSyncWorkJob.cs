@@ -104,7 +104,7 @@ namespace TelteBex.Core.Works
             }
             catch (System.Exception ex)
             {
-                (string.Format("组织同步出错，“{0}”找不到这个实现，检查自定义服务名：{1}", orgConfig.ServiceName, ex)).SyncMessageAppend(orgConfig.ServiceName, true); ;
+                (string.Format("组织同步出错，“{0}”找不到这个实现，检查自定义服务名：{1}", orgConfig.ServiceName, ex)).SyncMessageAppend(orgConfig.ServiceName, true);
                 await Task.Delay(10000);
                 return;
             }
@@ -136,7 +136,7 @@ namespace TelteBex.Core.Works
             }
             catch (System.Exception ex)
             {
-                (string.Format("组织同步出错：{0} \r\n 强制关闭组织同步，请手动在后台启动!!!!!!!!!!!!", ex)).SyncMessageAppend(orgConfig.ServiceName, true); ;
+                (string.Format("组织同步出错：{0} \r\n 强制关闭组织同步，请手动在后台启动!!!!!!!!!!!!", ex)).SyncMessageAppend(orgConfig.ServiceName, true);
                 orgConfig.OrgStatus = 0;
                 string str = JsonConvert.SerializeObject(orgConfig);
                 await appSettinsService.SaveSttingAsync(OptionType.ORGSYNCWORKKEY, str);
